@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AskForReview : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+		Prime31.EtceteraAndroid.askForReview(10,10,40,GlobalMessages.ASK_REVIEW_TITLE,GlobalMessages.ASK_REVIEW_MESSAGE,false);
+	}
+}

@@ -1,0 +1,39 @@
+/*
+ * Each frame, flags whether this object's collider bounds intersect the main camera's view
+ * frustum, and draws a green or red gizmo sphere to match.
+ */
+using UnityEngine;
+
+public class CameraDetector : MonoBehaviour
+{
+	private Camera cam;
+	private Plane[] planes;
+
+	public bool detected;
+
+	void Awake()
+	{
+		cam = Camera.main;
+		// The frustum planes are computed once, so camera movement after Awake is not reflected in
+		// detection.
+		planes = GeometryUtility.CalculateFrustumPlanes(cam);
+	}
+	
+	void Update()
+	{
+		detected = GeometryUtility.TestPlanesAABB(planes, GetComponent<Collider>().bounds);
+	}
+
+	public void OnDrawGizmos()
+	{
+		if (detected)
+		{
+			Gizmos.color = Color.green;
+		}
+		else
+		{
+			Gizmos.color = Color.red;
+		}
+		Gizmos.DrawWireSphere(transform.position, 0.2f);
+	}
+}

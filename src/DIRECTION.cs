@@ -1,0 +1,8 @@
+internal enum DIRECTION
+{
+	RIGHT,
+	LEFT,
+	UP,
+	DOWN,
+	NONE
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class EffectExplosive : EffectBase {
+
+	public ParticleSystem explosionPrefab;
+	
+	public Object emitorInstance;
+	
+	
+	void  hideCollider (){
+		renderer.enabled = false;
+		collider.enabled = false;
+		
+	}
+	
+	void  showCollider (){
+		renderer.enabled = true;
+		collider.enabled = true;
+		
+	}
+	
+	
+	
+	public override void effectStart(){
+		callOnEffectStarted();
+		emitorInstance = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+		hideCollider();
+		callOnEffectFinished();
+	}
+	
+	public override void effectReset(){
+		callOnEffectRestarting();
+		Destroy(emitorInstance);
+		showCollider();
+		callOnEffectRestarted();
+	}
+}//class

@@ -1,0 +1,9 @@
+/*
+ * Declares an empty component class with no fields or behaviour.
+ */
+using UnityEngine;
+
+
+public class FlowEmitter : MonoBehaviour {
+
+}

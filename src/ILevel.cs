@@ -1,0 +1,3 @@
+public interface ILevel{
+	int levelUID{get;set;}
+}

@@ -1,0 +1,4 @@
+public enum IMGFormat{
+	Tga,
+	Jpg
+}

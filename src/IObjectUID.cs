@@ -1,0 +1,5 @@
+public interface IObjectUID
+{
+	int GetUID();
+	void SetUID(int value);
+}

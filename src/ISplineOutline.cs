@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public interface ISplineOutline
+{
+	Spline.OutlineType Type { get; set; }
+	Color StartColor { get; set; }
+	Color EndColor { get; set; }
+	float Width { get; set; }
+	float GetWidth(int index);
+	float AntialiasingWidth { get; set; }
+	Spline.CornerType CornerType { get; set; }
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class InGameMenuButtonGUI : FunctionButtonGUI 
+{
+	// Protected Override Functions
+	protected override void DoAction() 
+	{
+		if ( MenuCameraGUI.currentScreen == MenuCameraGUI.MenuScreen.INGAME_MENU || MenuCameraGUI.currentScreen == MenuCameraGUI.MenuScreen.HINTS )
+		{
+			MenuCameraGUI.ShowPopup( delegate( TouchGUI v ){
+				MenuCameraGUI.HidePopup();
+				
+				MenuCameraGUI.ClearHistory();
+				MenuCameraGUI.AddHistory( MenuCameraGUI.MenuScreen.START );
+				MenuCameraGUI.defaultScreen = MenuCameraGUI.MenuScreen.TIMELINE;
+				
+				if ( FingerGestures.Instance != null )
+				{
+					FingerGestures.Instance.enabled = false;
+				}
+				AbstractInput.enableInput = false;
+				
+				MenuTransition.CreateTransition( MenuTransition.TransitionState.OUT, MenuCameraGUI.GetCamera(), OnTransitionComplete );
+			}, delegate( TouchGUI v ){
+				MenuCameraGUI.HidePopup();
+			}, false, GlobalMessages.EXIT_TO_MAIN_MENU );
+		}
+		
+		base.DoAction();
+	}
+	
+	private void OnTransitionComplete()
+	{
+		MenuTransition.blackScreen = ScreenTransitionControl.CreateBlackScreen();
+	
+		if ( FingerGestures.Instance != null )
+		{
+			FingerGestures.Instance.enabled = true;
+		}
+		AbstractInput.enableInput = true;
+		
+		Application.LoadLevel( "menuScene" );
+	}
+}

@@ -1,0 +1,12 @@
+public interface Indicable{
+	
+	event onValueChangedHandler onValueChanged;
+	event onMinMaxChangedHandler onMinMaxChanged;
+	
+	bool isIndicable();
+	
+	float getVal();
+	
+	float getMax();
+	float getMin();
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LevelRoot : MonoBehaviour
+{
+	void Start ()
+	{
+	}
+	
+	void Update ()
+	{
+	}
+}

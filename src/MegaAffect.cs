@@ -1,0 +1,11 @@
+public enum MegaAffect 
+{
+	X,
+	Y,
+	Z,
+	XY,
+	XZ,
+	YZ,
+	XYZ,
+	None,
+}

@@ -1,0 +1,6 @@
+public enum MegaAlter
+{
+	Offset,
+	Scale,
+	Both,
+}

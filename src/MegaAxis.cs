@@ -1,0 +1,6 @@
+public enum MegaAxis
+{
+	X,
+	Y,
+	Z
+}

@@ -1,0 +1,5 @@
+public enum MegaBlendAnimMode
+{
+	Replace,
+	Additive,
+}

@@ -1,0 +1,6 @@
+public enum MegaDeformType
+{
+	Old,
+	RayCast,
+	NearPoint,
+};

@@ -1,0 +1,1 @@
+public enum MegaFallOff { Gauss, Linear, Point };

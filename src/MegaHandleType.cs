@@ -1,0 +1,5 @@
+public enum MegaHandleType
+{
+	Position,
+	Free
+}

@@ -1,0 +1,6 @@
+public enum MegaHoseType
+{
+	Round,
+	Rectangle,
+	DSection,
+}

@@ -1,0 +1,6 @@
+public enum MegaInterpMethod
+{
+	None,
+	Linear,
+	Bez
+}

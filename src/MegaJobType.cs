@@ -1,0 +1,8 @@
+public enum MegaJobType
+{
+	Modifier,
+	FaceNormalCalc,
+	VertexNormalCalc,
+	FaceTangentCalc,
+	VertexTangentCalc,
+}

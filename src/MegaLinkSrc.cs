@@ -1,0 +1,13 @@
+public enum MegaLinkSrc
+{
+	Position,
+	LocalPosition,
+	Rotation,
+	LocalRotation,
+	Scale,
+	DotRotation,
+	Angle,
+	RotationXY,
+	RotationXZ,
+	RotationYZ
+}

@@ -1,0 +1,8 @@
+public enum MegaMeltMat
+{
+	Ice,
+	Glass,
+	Jelly,
+	Plastic,
+	Custom,
+}

@@ -1,0 +1,5 @@
+public enum MegaMorphAnimType
+{
+	Bezier,
+	Hermite,
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MenuCameraTargetGUI : MonoBehaviour {
+	
+	public MenuCameraGUI.MenuScreen menuScreen;	
+	
+	void Awake () {
+		MenuCameraGUI.AddCameraTarget(this);
+	}
+}
