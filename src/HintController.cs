@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
 
 [RequireComponent(typeof(Animation))]
 public class HintController : MonoBehaviour {

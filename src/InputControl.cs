@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.Advertisements;
 
 public class InputControl : MonoBehaviour {
     
