@@ -95,7 +95,7 @@ public class BezierSegmentation : MonoBehaviour
     // The bounds are stored relative to the object, so they are shifted to world space before the
     // receiver gets them.
     Bounds newBounds = new Bounds(transform.position + bounds.center, bounds.size);
-    receiver = new CentralDispatchReceiver(this, newBounds);
+    receiver = CentralDispatch.Add(new CentralDispatchReceiver(this, newBounds));
     receiver.OnRecieverEnable += OnRecieverEnable;
     receiver.OnRecieverDisable += OnRecieverDisable;
     UpdatePosition();

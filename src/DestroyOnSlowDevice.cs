@@ -8,7 +8,7 @@ public class DestroyOnSlowDevice : MonoBehaviour
 
     void Start()
     {
-        if (QualitySettingsManager.GetQuality() == QualitySettingsManager.Quality.low)
+        if (QualitySettingsManager.GetQuality() == QualitySettingsManager.Quality.LOW)
         {
             for (int i = 0; i < targetGameObjects.Length; i++)
             {

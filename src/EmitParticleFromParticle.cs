@@ -9,7 +9,7 @@ public class EmitParticleFromParticle : MonoBehaviour {
 	private ParticleSystem.Particle[] particles;
 
 	void Awake() {
-		if (QualitySettingsManager.GetQuality() == QualitySettingsManager.QualityType.Low) {
+		if (QualitySettingsManager.GetQuality() == QualitySettingsManager.Quality.LOW) {
 			emitParticlesPerSecond = 0;
 			this.enabled = false;
 		}

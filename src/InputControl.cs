@@ -8,7 +8,8 @@ public class InputControl : MonoBehaviour {
         SWIPE,
         KEYBOARD,
         GAME_PAD_IOS,
-        SHIELD_PAD
+        SHIELD_PAD,
+        MOUSECURSOR
     }
 
     public delegate void InputControllerChanged(AbstractInput control);

@@ -24,7 +24,7 @@ public class LanovkaController : ResetterBase
 
     void FindCollider()
     {
-        foreach (Cloud cloudInst in cloudManager.kopie)
+        foreach (CloudController cloudInst in cloudManager.kopie)
         {
             if (cloudInst == null) continue;
             Flash bl = cloudInst.GetComponentInChildren<Flash>();

@@ -16,9 +16,6 @@ public class LevelLoader : MonoBehaviour, Indicable {
     protected string level;
     protected AsyncOperation loading;
 
-    public delegate void onValueChangedHandler(float value);
-    public delegate void onMinMaxChangedHandler(float min, float max);
-
     public event onValueChangedHandler onValueChanged;
     public event onMinMaxChangedHandler onMinMaxChanged;
 

@@ -208,11 +208,11 @@ public partial class RageCutter : MonoBehaviour
                 List<BezierCurve> tmp = curves[i].Cut(o, d);
                 for (int j = 0; j < tmp.Count; j++)
                 {
-                    // Only the first piece of each source curve is tested. It is recorded when its
-                    // start lies within 0.001 of the line, since the cross value is compared with
-                    // 0.001 times the length of d. Recorded indices are the only places where a
-                    // walk can jump across the line.
-                    if (j == 0 && Mathf.Abs(d.x * (tmp[j].p0.y - o.y) - d.y * (tmp[j].p0.x - o.x)) < 0.001 * d.magnitude)
+                    // A piece is recorded when its start lies within 0.001 of the line (every piece
+                    // after a cut, and a curve starting on the line), since the cross value is
+                    // compared with 0.001 times the length of d. Recorded indices are the only
+                    // places where a walk can jump across the line.
+                    if (Mathf.Abs(d.x * (tmp[j].p0.y - o.y) - d.y * (tmp[j].p0.x - o.x)) < 0.001 * d.magnitude)
                     {
                         cutDirs.Add(cuts.Count);
                     }

@@ -39,7 +39,7 @@ public class SaveManager
     {
         get
         {
-            if ( PaymentManager.storeType == StoreType.Bundled ) return true;
+            if ( PaymentManager.storeType == STORE_TYPE.BUNDLED ) return true;
 
             if ( _saveSlots == null ) return false;
             if ( _saveSlots.payments == null ) return false;

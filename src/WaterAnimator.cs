@@ -28,7 +28,7 @@ public class WaterAnimator : WaterGenerator
 	void Awake() {
 		_transform = transform;
 
-		if(QualitySettingsManager.GetQuality() == QualitySettingsManager.Quality.low) {
+		if(QualitySettingsManager.GetQuality() == QualitySettingsManager.Quality.LOW) {
 			enabled = false;
 			return ;
 		}

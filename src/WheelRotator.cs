@@ -10,7 +10,7 @@ public class WheelRotator : TouchButton
     public float destAngle = 0;
     public EffectLight solvedIndicator;
     
-    public delegate void onMaxEventHandler( TouchButton target );
+    public delegate void onMaxEventHandler( WheelRotator target );
     public event ButtonRelease onPressed;
     public event onMaxEventHandler onMaxValue;
 

@@ -1,0 +1,41 @@
+/*
+ * Vertex colour tinting: sets every vertex colour of a mesh, or one channel of each. A mesh
+ * without colours gets white ones first.
+ */
+using UnityEngine;
+
+public class GeometryUtils {
+
+	public enum ColorChannel {
+		RED,
+		GREEN,
+		BLUE,
+		ALPHA
+	}
+
+	public static void ChangeMeshColor(Mesh mesh, Color color){
+		Color[] colors = new Color[mesh.vertexCount];
+		for(int i = 0; i < colors.Length; i++)
+			colors[i] = color;
+		mesh.colors = colors;
+	}
+
+	public static void ChangeMeshColor(Mesh mesh, ColorChannel channel, float value){
+		Color[] colors = mesh.colors;
+		if(colors.Length != mesh.vertexCount){
+			colors = new Color[mesh.vertexCount];
+			for(int i = 0; i < colors.Length; i++)
+				colors[i] = Color.white;
+		}
+		for(int i = 0; i < colors.Length; i++){
+			switch(channel){
+			case ColorChannel.RED: colors[i].r = value; break;
+			case ColorChannel.GREEN: colors[i].g = value; break;
+			case ColorChannel.BLUE: colors[i].b = value; break;
+			default: colors[i].a = value; break;
+			}
+		}
+		mesh.colors = colors;
+	}
+
+}

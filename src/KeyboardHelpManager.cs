@@ -1,0 +1,7 @@
+/*
+ * The tutorial help for the keyboard: the keys to press.
+ */
+using UnityEngine;
+
+public class KeyboardHelpManager : HelpManager {
+}

@@ -1,0 +1,7 @@
+/*
+ * Which volume a VolumeSlider sets.
+ */
+public enum VolumeType{
+	MUSIC,
+	SOUND
+}

@@ -1,0 +1,4 @@
+/*
+ * Raised by an Indicable when its range changes.
+ */
+public delegate void onMinMaxChangedHandler(float min, float max);

@@ -1,0 +1,4 @@
+/*
+ * Raised by an Indicable when its value changes.
+ */
+public delegate void onValueChangedHandler(float value);
