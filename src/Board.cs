@@ -24,10 +24,6 @@ public class Board {
 		cells = new bool[width, height];
 	}
 
-	public bool IsFilled(int x, int y) {
-		return cells[x, y];
-	}
-
 	public bool Fits(Coords[] coords) {
 		foreach (Coords c in coords) {
 			if (c.x < 0 || c.x >= width || c.y < 0 || c.y >= height || cells[c.x, c.y])

@@ -98,6 +98,10 @@ public class EffectGrayscaleMesh : EffectBase {
 		SetPhase(Phase.RESTARTING);
 	}
 
+	void Update() {
+		UpdateColor();
+	}
+
 	public void UpdateColor() {
 		switch (phase) {
 			case Phase.STARTING:

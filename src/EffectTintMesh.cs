@@ -108,6 +108,10 @@ public class EffectTintMesh : EffectBase {
 		SetPhase(Phase.RESTARTING);
 	}
 
+	void Update() {
+		UpdateColor();
+	}
+
 	public void UpdateColor() {
 		switch(phase) {
 			case Phase.STARTING:

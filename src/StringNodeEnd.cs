@@ -1,8 +1,8 @@
 /*
- * The free end (anchor) of the rope, dragged by finger when a ray can hit it. While it is dragged,
- * the rope's last segment follows it; a peg the last segment touches is wound into the rope (it goes
- * between the end and the node before it), and pulling the rope off a wound peg unwinds it again.
- * resetNode brings the end back to where it started.
+ * The free end (anchor) of the rope, dragged by finger unless it is on the Ignore Raycast layer.
+ * While it is dragged, the rope's last segment follows it; a peg the last segment sweeps over is
+ * wound into the rope (it goes between the end and the node before it), and turning the rope back
+ * around a wound peg unwinds it again. resetNode brings the end back to where it started.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ public class StringNodeEnd : StringNode {
 	protected int fingerDown = -1;
 	protected List<StringNode> pegs = new List<StringNode>();
 	protected List<StringNode> navinute = new List<StringNode>();
+	protected List<float> smery = new List<float>();
 
 	protected override void Awake() {
 		base.Awake();
@@ -32,6 +33,9 @@ public class StringNodeEnd : StringNode {
 	}
 
 	protected void onFingerDown(int finger, Vector2 coords) {
+		// on the Ignore Raycast layer the end cannot be grabbed
+		if (gameObject.layer == LayerMask.NameToLayer("Ignore Raycast"))
+			return;
 		RaycastHit hit;
 		if (CameraManager.raycast(coords, out hit) && hit.collider.gameObject == gameObject)
 			fingerDown = finger;
@@ -43,8 +47,8 @@ public class StringNodeEnd : StringNode {
 		Camera cam = CameraManager.GetCamera(CameraManager.CameraType.main);
 		Vector3 pos = cam.ScreenToWorldPoint(new Vector3(coords.x, coords.y, transform.position.z - cam.transform.position.z));
 		pos.z = transform.position.z;
+		navinLano(transform.position, pos);
 		transform.position = pos;
-		navinLano(pos);
 		StringNode prev = getPrevNode();
 		if (prev != null)
 			prev.moveLineEnd(pos);
@@ -55,31 +59,49 @@ public class StringNodeEnd : StringNode {
 			fingerDown = -1;
 	}
 
-	protected void navinLano(Vector3 pos) {
+	/// <summary>
+	/// Winds a peg the rope swept over (moving its end from one point to another) into the rope,
+	/// or unwinds the last wound peg when the rope turns back around it.
+	/// </summary>
+	protected void navinLano(Vector3 from, Vector3 to) {
 		StringNode prev = getPrevNode();
 		if (prev == null)
 			return;
 		StringNode prevprev = prev.getPrevNode();
-		if (prevprev != null && navinute.Count > 0 && navinute[navinute.Count - 1] == prev
-			&& vzdalenost(prev.transform.position, prevprev.transform.position, pos) > prev.radius) {
+		int last = navinute.Count - 1;
+		if (prevprev != null && last >= 0 && navinute[last] == prev
+			&& otoceni(prevprev.transform.position, prev.transform.position, to) * smery[last] < 0) {
 			prevprev.nextNode = this;
 			prev.nextNode = null;
 			prevNode = prevprev;
-			navinute.Remove(prev);
+			navinute.RemoveAt(last);
+			smery.RemoveAt(last);
 			return;
 		}
+		Vector3 a = prev.transform.position;
 		foreach (StringNode peg in pegs) {
 			if (peg.nextNode != null || peg.getPrevNode() != null)
 				continue;
-			if (vzdalenost(peg.transform.position, prev.transform.position, pos) <= peg.radius) {
+			Vector3 p = peg.transform.position;
+			float strana = otoceni(a, from, p);
+			bool uvnitr = strana * otoceni(from, to, p) > 0 && strana * otoceni(to, a, p) > 0;
+			if (uvnitr || vzdalenost(p, a, to) <= peg.radius) {
 				prev.nextNode = peg;
 				peg.prevNode = prev;
 				peg.nextNode = this;
 				prevNode = peg;
 				navinute.Add(peg);
+				smery.Add(strana);
 				return;
 			}
 		}
+	}
+
+	/// <summary>
+	/// Twice the signed area of the triangle a, b, c in the xy plane (positive when c is left of a-b).
+	/// </summary>
+	protected static float otoceni(Vector3 a, Vector3 b, Vector3 c) {
+		return (b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x);
 	}
 
 	/// <summary>
@@ -96,6 +118,7 @@ public class StringNodeEnd : StringNode {
 		fingerDown = -1;
 		transform.position = startPos;
 		navinute.Clear();
+		smery.Clear();
 		base.resetNode();
 	}
 }
