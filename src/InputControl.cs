@@ -24,6 +24,10 @@ public class InputControl : MonoBehaviour {
         DontDestroyOnLoad(gameObject);
     }
 
+    void Start() {
+        SetInputControllerFromSave();
+    }
+
     public static void setVirtualCursor(VirtualCursor cur) {
         virtualCursor = cur;
 
