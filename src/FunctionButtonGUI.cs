@@ -168,7 +168,7 @@ public class FunctionButtonGUI : TouchGUI
 			}
 		}
 		
-		if ( mouseDown )
+		if ( mouseDown && finger == fingerDown )
 		{
 			if ( OnFingerUpHandler != null )
 			{

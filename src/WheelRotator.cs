@@ -207,7 +207,7 @@ public class WheelRotator : TouchButton
         {
             angle = destAngle;
             checkMaxed();
-            return destAngle - angle;
+            return diference;
         }
         float rotSpeed = amount * MyMath.sign(diference);
 

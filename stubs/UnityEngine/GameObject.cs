@@ -83,6 +83,7 @@ namespace UnityEngine
 				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			InitSerializedFields(c, 0);
 			c.gameObjectValue = this;
 			components.Add(c);
 			Player.Register(c);

@@ -163,7 +163,22 @@ namespace UnityEngine
 			if (t.IsArray) return Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-				|| (t.IsValueType && t.Assembly == typeof(Object).Assembly) || (t.IsSerializable && !t.IsInterface && !t.IsGenericType);
+				|| (t.IsValueType && t.Assembly == typeof(Object).Assembly) || (t.IsSerializable && !t.IsInterface && !t.IsGenericType && t.Assembly != typeof(object).Assembly);
+		}
+
+		// As Unity's serializer does for a new script: null serialized arrays, lists and [Serializable] objects become empty ones.
+		internal static void InitSerializedFields(object target, int depth)
+		{
+			if (target.GetType().Assembly == typeof(Object).Assembly || depth > 7) return;
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+			{
+				Type t = f.FieldType;
+				if (f.GetValue(target) != null || t == typeof(string) || t.IsValueType || t.IsAbstract || typeof(Object).IsAssignableFrom(t)
+					|| (!t.IsArray && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)) continue;
+				object v = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true);
+				if (!t.IsArray && !(v is IList)) InitSerializedFields(v, depth + 1);
+				f.SetValue(target, v);
+			}
 		}
 
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)
