@@ -1,0 +1,59 @@
+using UnityEngine;
+using Xunit;
+
+// M1 graph builder, M3 RageSpline cutter.
+public class LibraryTests : GameTest
+{
+	[Fact]
+	public void GraphBuilderPacksEachNodesArcsAfterTheLast()
+	{
+		SimpleGraphBuilder builder = new SimpleGraphBuilder();
+		builder.NewNode();
+		builder.AddArcs(1, 2);
+		builder.NewNode();
+		builder.NewNode();
+		builder.AddArcs(0);
+		SimpleGraph graph = builder.Build();
+		Assert.Equal(new[] { 0, 2, 2 }, graph.nodes);
+		Assert.Equal(new[] { 1, 2, 0 }, graph.arcs);
+	}
+
+	static RageSpline Square(string name)
+	{
+		RageSpline shape = Make(name, new Vector3(10f, 0f, 0f)).AddComponent<RageSpline>();
+		shape.gameObject.AddComponent<MeshFilter>();
+		shape.fillColor = Color.red;
+		foreach (Vector2 p in new[] { new Vector2(-1f, -1f), new Vector2(1f, -1f), new Vector2(1f, 1f), new Vector2(-1f, 1f) })
+			shape.AddPoint(shape.GetPointCount(), p, Vector3.zero, Vector3.zero, 1f, false);
+		return shape;
+	}
+
+	[Fact]
+	public void SplitCutsAClosedShapeIntoTwoChildShapesAlongTheLine()
+	{
+		RageSpline shape = Square("rock");
+		RageCutter.Split(shape, new Vector2(10f, 0f), Vector2.up);
+		GameObject rock = GameObject.Find("rock");
+		Assert.Null(rock.GetComponent<RageSpline>());
+		Assert.Null(rock.GetComponent<MeshFilter>());
+		Assert.Equal(2, rock.transform.childCount);
+		foreach (string side in new[] { "rockL", "rockR" })
+		{
+			RageSpline piece = GameObject.Find(side).GetComponent<RageSpline>();
+			Assert.Equal(4, piece.GetPointCount());
+			Assert.Equal(Color.red, piece.fillColor);
+			foreach (RageSpline.Point p in piece.points)
+				Assert.True(side == "rockL" ? p.position.x <= 10.001f : p.position.x >= 9.999f);
+		}
+	}
+
+	[Fact]
+	public void SplitAlongALineMissingTheShapeLeavesItWhole()
+	{
+		RageSpline shape = Square("rock");
+		RageCutter.Split(shape, new Vector2(20f, 0f), Vector2.up);
+		Assert.Equal(4, shape.GetPointCount());
+		Assert.NotNull(shape.GetComponent<MeshFilter>());
+		Assert.Equal(0, shape.transform.childCount);
+	}
+}
