@@ -14,7 +14,7 @@ public class CameraManager : MonoBehaviour {
 		hud
 	}
 
-	public const string HUD_TAG = "HudCamera";
+	private const string HUD_TAG = "HudCamera";
 	private const float SHAKE_DECAY = 6f;
 	private const float SHAKE_FREQUENCY = 0.1f;
 	private const float SHAKE_ROLL = 0.002f;

@@ -47,17 +47,10 @@ public class CentralDispatch : MonoBehaviour {
 	}
 
 	private void Register(CentralDispatchReceiver receiver){
-		if(receiver == null || receiver.dispatch == this){
-			return;
-		}
-		if(receiver.dispatch != null){
-			receiver.dispatch.Remove(receiver);
-		}
 		if(grid == null){
 			grid = new Grid(cellsX, cellsY, cellsZ, levelBounds);
 		}
 		receiver.dispatch = this;
-		receiver.visible = false;
 		grid.Add(receiver, receiver.bounds);
 		receivers.Add(receiver);
 	}

@@ -15,7 +15,6 @@ public class GameData{
 			if(_data == null) _data = Load();
 			return _data;
 		}
-		set{_data = value;}
 	}
 
 	public List<LevelData> Internal_LevelData = new List<LevelData>();

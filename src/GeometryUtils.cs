@@ -1,5 +1,5 @@
 /*
- * Vertex colour tinting: sets every vertex colour of a mesh, or one channel of each. A mesh
+ * Vertex colour tinting: sets every vertex colour of a mesh, or the alpha of each. A mesh
  * without colours gets white ones first.
  */
 using UnityEngine;
@@ -7,9 +7,6 @@ using UnityEngine;
 public class GeometryUtils {
 
 	public enum ColorChannel {
-		RED,
-		GREEN,
-		BLUE,
 		ALPHA
 	}
 
@@ -27,14 +24,8 @@ public class GeometryUtils {
 			for(int i = 0; i < colors.Length; i++)
 				colors[i] = Color.white;
 		}
-		for(int i = 0; i < colors.Length; i++){
-			switch(channel){
-			case ColorChannel.RED: colors[i].r = value; break;
-			case ColorChannel.GREEN: colors[i].g = value; break;
-			case ColorChannel.BLUE: colors[i].b = value; break;
-			default: colors[i].a = value; break;
-			}
-		}
+		for(int i = 0; i < colors.Length; i++)
+			colors[i].a = value;
 		mesh.colors = colors;
 	}
 

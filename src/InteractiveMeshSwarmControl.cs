@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class InteractiveMeshSwarmControl : MonoBehaviour
 {
-	public enum SwarmFilter { ALL, ALIVE, DEAD, IN_WATER }
+	public enum SwarmFilter { ALIVE, DEAD, IN_WATER }
 
 	public int count = 20;
 	public float radius = 1f;
@@ -55,8 +55,7 @@ public class InteractiveMeshSwarmControl : MonoBehaviour
 		switch (filter) {
 			case SwarmFilter.ALIVE: return states[i] == State.alive;
 			case SwarmFilter.DEAD: return states[i] == State.dead || states[i] == State.inWater;
-			case SwarmFilter.IN_WATER: return states[i] == State.inWater;
-			default: return states[i] != State.eaten;
+			default: return states[i] == State.inWater;
 		}
 	}
 

@@ -44,11 +44,7 @@ public class MorskaPannaController : EffectBase {
 	}
 
 	protected void resetPanna() {
-		anim[animFinished].time = 0;
-		anim[animFinished].weight = 1;
-		anim[animFinished].enabled = true;
-		anim.Sample();
-		anim[animFinished].enabled = false;
+		AnimationSpeed.resetAnimClip(anim, animFinished);
 		solved = false;
 		playIddle = true;
 	}

@@ -14,8 +14,7 @@ public class MyMath {
 
 	// An euler angle (0..360) as -180..180.
 	public static float relativeAngles(float angle){
-		angle = Mathf.Repeat(angle, 360f);
-		return angle > 180f ? angle - 360f : angle;
+		return Mathf.DeltaAngle(0f, angle);
 	}
 
 	// The step to add to current to turn toward target by the shorter way, at most maxStep.
@@ -28,7 +27,7 @@ public class MyMath {
 
 	// Signed angle in degrees from one vector to another in the XY plane, counter-clockwise positive.
 	public static float xyPlaneAngle(Vector3 from, Vector3 to){
-		return Mathf.Atan2(from.x * to.y - from.y * to.x, from.x * to.x + from.y * to.y) * Mathf.Rad2Deg;
+		return Maths.AngleSigned(from, to, Vector3.forward);
 	}
 
 	public static Vector3 rotateVectorEuler(Vector3 vector, Vector3 euler){

@@ -15,8 +15,7 @@ public class QualitySettingsManager : MonoBehaviour {
 	public enum Device {
 		NONE,
 		UNIVERSAL,
-		Phone,
-		Tablet
+		Phone
 	}
 
 	public static Quality quality = Quality.HIGH;

@@ -8,11 +8,6 @@ public class SkinsPaymentManager : MonoBehaviour
 {
     public static bool initStore = true;
 
-    protected virtual void OnMenuTransitionPrerender(MenuCameraGUI.MenuScreen renderScreen)
-    {
-        enabled = renderScreen == MenuCameraGUI.MenuScreen.STORE_SKINS;
-    }
-
     protected virtual void OnMenuTransitionChanged(MenuCameraGUI.MenuScreen renderScreen)
     {
         if (renderScreen == MenuCameraGUI.MenuScreen.STORE_SKINS)
@@ -49,7 +44,6 @@ public class SkinsPaymentManager : MonoBehaviour
 
     protected virtual void Awake()
     {
-        MenuCameraGUI.OnMenuTransitionPrerenderHandler += OnMenuTransitionPrerender;
         MenuCameraGUI.OnMenuTransitionChangedHandler += OnMenuTransitionChanged;
 
         initStore = true;
@@ -73,7 +67,6 @@ public class SkinsPaymentManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        MenuCameraGUI.OnMenuTransitionPrerenderHandler -= OnMenuTransitionPrerender;
         MenuCameraGUI.OnMenuTransitionChangedHandler -= OnMenuTransitionChanged;
 
         initStore = true;

@@ -21,9 +21,7 @@ public class SwitchBase : MonoBehaviour
 		if (effect == null) return;
 		foreach (EffectBase a in effect) {
 			if (a == null) continue;
-			a.onEffectStarted += onEffectStarted;
 			a.onEffectFinished += onEffectFinished;
-			a.onEffectRestarting += onEffectRestarting;
 			a.onEffectRestarted += onEffectRestarted;
 		}
 	}
@@ -33,26 +31,19 @@ public class SwitchBase : MonoBehaviour
 		if (effect == null) return;
 		foreach (EffectBase a in effect) {
 			if (a == null) continue;
-			a.onEffectStarted -= onEffectStarted;
 			a.onEffectFinished -= onEffectFinished;
-			a.onEffectRestarting -= onEffectRestarting;
 			a.onEffectRestarted -= onEffectRestarted;
 		}
 	}
 
-	protected virtual void onEffectStarted(ZEffect e) {}
-
 	protected virtual void onEffectFinished(ZEffect e)
 	{
 		if (resetting) {
-			faze = Faze.resetting;
 			resetEffects();
 		} else {
 			faze = Faze.done;
 		}
 	}
-
-	protected virtual void onEffectRestarting(ZEffect e) {}
 
 	protected virtual void onEffectRestarted(ZEffect e)
 	{

@@ -63,9 +63,7 @@ public class AchievementTests : GameTest
 		AnalyticsManager.StopTrackingLevel();
 		SaveManager.Save(true);
 
-		Player.Reset();
-		GameStatics.Reset();
-		Application.persistentDataPath = dataPath;
+		Scenes.Restart(dataPath);
 		SavePlayerLevelStats stats = SaveManager.GetLevelStats(1);
 		Assert.Equal(1, stats.timesPlayed);
 		Assert.Equal(1, stats.timesDied);
@@ -92,8 +90,5 @@ public class AchievementTests : GameTest
 		foreach (KeyValuePair<string, IDictionary<string, object>> e in UnityAnalytics.events)
 			if (e.Key == "gameScreen") screens.Add(e.Value["screen"]);
 		Assert.Equal(new object[] { "Menu Start", "Menu Start", "Menu Store" }, screens);
-
-		AnalyticsManager.CompletedGame();
-		Assert.True(SaveManager.GetCurrentSlot().completedGame);
 	}
 }

@@ -13,7 +13,6 @@ public class AudioTests : GameTest
 		return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false, false);
 	}
 
-	// The level's main camera with its listener, HUD camera and the sound pool.
 	static AudioSourceBuffer Level()
 	{
 		Scenes.Cameras().gameObject.AddComponent<AudioListener>();

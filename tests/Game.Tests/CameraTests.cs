@@ -7,11 +7,6 @@ public class CameraTests : GameTest
 {
 	const float dt = 1f / 30f;
 
-	static void AssertNear(Vector3 expected, Vector3 actual, float tolerance = 0.001f)
-	{
-		Assert.True((expected - actual).magnitude < tolerance, expected + " != " + actual);
-	}
-
 	static MeshFilter Quad(GameObject go, Color color)
 	{
 		Mesh mesh = new Mesh();
@@ -46,16 +41,16 @@ public class CameraTests : GameTest
 		hero.transform.position = new Vector3(3f, 0f, 0f);
 		CheckPointManager.MimpiPosition = hero.transform.position;
 		Player.Frames(60, dt);
-		AssertNear(new Vector3(3f, 1f, -10f), main.transform.position);
+		Scenes.Near(new Vector3(3f, 1f, -10f), main.transform.position);
 
 		hero.transform.position = new Vector3(7f, 0f, 0f);
 		CheckPointManager.MimpiPosition = hero.transform.position;
 		Player.Frame(dt);
 		Assert.InRange(main.transform.position.x, 3.1f, 5.9f);
 		CameraFollow.ForceCameraUpdate();
-		AssertNear(new Vector3(6f, 2f, -10f), main.transform.position);
+		Scenes.Near(new Vector3(6f, 2f, -10f), main.transform.position);
 		Player.Frames(30, dt);
-		AssertNear(new Vector3(6f, 2f, -10f), main.transform.position);
+		Scenes.Near(new Vector3(6f, 2f, -10f), main.transform.position);
 		Assert.Empty(Player.errors);
 	}
 
@@ -82,7 +77,7 @@ public class CameraTests : GameTest
 		Player.Frames(10, dt);
 		Assert.NotEqual(rest, main.transform.position);
 		Player.Frames(90, dt);
-		AssertNear(rest, main.transform.position);
+		Scenes.Near(rest, main.transform.position);
 		Assert.Empty(Player.errors);
 	}
 
@@ -93,9 +88,8 @@ public class CameraTests : GameTest
 		MeshFilter top = null;
 		Player.Build(() =>
 		{
-			Scenes.Cameras();
+			Scenes.TouchLevel();
 			hud = GameObject.FindWithTag("HudCamera").camera;
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
 			LetterBoxController bars = Make("LetterBox", Vector3.zero).AddComponent<LetterBoxController>();
 			bars.top = Quad(Make("top", new Vector3(0f, 0f, 1f)), Color.black);
 			bars.bottom = Quad(Make("bottom", new Vector3(0f, 0f, 1f)), Color.black);
@@ -133,8 +127,8 @@ public class CameraTests : GameTest
 		Player.Frame(dt);
 		Vector3[] corners = background.GetComponent<MeshFilter>().mesh.vertices;
 		Assert.Equal(4, corners.Length);
-		AssertNear(new Vector3(0f, 1f, 10.3f), camera.WorldToViewportPoint(background.transform.TransformPoint(corners[0])));
-		AssertNear(new Vector3(1f, 0f, 10.3f), camera.WorldToViewportPoint(background.transform.TransformPoint(corners[2])));
+		Scenes.Near(new Vector3(0f, 1f, 10.3f), camera.WorldToViewportPoint(background.transform.TransformPoint(corners[0])));
+		Scenes.Near(new Vector3(1f, 0f, 10.3f), camera.WorldToViewportPoint(background.transform.TransformPoint(corners[2])));
 		Assert.Same(camera.transform, background.transform.parent);
 		Assert.Empty(Player.errors);
 	}
@@ -221,8 +215,8 @@ public class CameraTests : GameTest
 		float straight = mesh.bounds.min.y;
 
 		deformer.setPoloha(0.5f);
-		AssertNear(new Vector3(2f, -0.2f, 0f), line.controlPoints[2].position);
-		AssertNear(new Vector3(1f, 0f, 0f), line.controlPoints[1].position);
+		Scenes.Near(new Vector3(2f, -0.2f, 0f), line.controlPoints[2].position);
+		Scenes.Near(new Vector3(1f, 0f, 0f), line.controlPoints[1].position);
 		Assert.True(mesh.bounds.min.y < straight - 0.1f);
 		Assert.Empty(Player.errors);
 	}

@@ -24,7 +24,6 @@ public abstract class EffectScene : GameTest
 		return box;
 	}
 
-	// A lamp: a renderer toggled by its effect, with a collider to tap.
 	protected static EffectToggle Lamp(Vector3 at)
 	{
 		GameObject go = Make("lamp", at);
@@ -33,32 +32,11 @@ public abstract class EffectScene : GameTest
 		return go.AddComponent<EffectToggle>();
 	}
 
-	// Legacy clips of the given length (a curve gives a clip its length), not played automatically.
-	protected static Animation Clips(GameObject go, float length, params string[] names)
-	{
-		Animation anim = go.AddComponent<Animation>();
-		anim.playAutomatically = false;
-		foreach (string name in names)
-		{
-			AnimationClip clip = new AnimationClip { name = name };
-			clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, length, 1f));
-			anim.AddClip(clip, name);
-			if (anim.clip == null) anim.clip = clip;
-		}
-		return anim;
-	}
-
 	protected static T Switch<T>(GameObject go, params EffectBase[] effects) where T : SwitchBase
 	{
 		T s = go.AddComponent<T>();
 		s.effect = effects;
 		return s;
-	}
-
-	protected static Camera TapScene()
-	{
-		Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
-		return Scenes.Cameras();
 	}
 
 	protected static void Tap(Component c) { Scenes.Tap(Camera.main, c.transform.position, dt); }
@@ -160,7 +138,7 @@ public class EffectTests : EffectScene
 		EffectShake shake = null;
 		Player.Build(() =>
 		{
-			TapScene();
+			Scenes.TouchLevel();
 			lamp = Lamp(Vector3.zero);
 			touch = Switch<SwitchTouch>(lamp.gameObject, lamp);
 			shake = Make("shaker", new Vector3(3f, 0f, 0f)).AddComponent<EffectShake>();
@@ -193,7 +171,7 @@ public class EffectTests : EffectScene
 		EffectToggle[] parts = new EffectToggle[3];
 		Player.Build(() =>
 		{
-			TapScene();
+			Scenes.TouchLevel();
 			for (int i = 0; i < parts.Length; i++)
 			{
 				parts[i] = Lamp(new Vector3(2f * i - 2f, 0f, 0f));
@@ -430,7 +408,7 @@ public class EffectTests : EffectScene
 			GameObject geyser = Make("geyser", Vector3.zero);
 			ParticleSystem particles = geyser.AddComponent<ParticleSystem>();
 			particles.playOnAwake = false;
-			lid = Clips(Make("lid", Vector3.zero), 2f, "lift");
+			lid = Scenes.Clips(Make("lid", Vector3.zero), 2f, "lift");
 			EffectAnimation lift = lid.gameObject.AddComponent<EffectAnimation>();
 			lift.animationToSwitch = lid;
 			burst = geyser.AddComponent<EffectParticleSystem>();
@@ -471,7 +449,7 @@ public class EffectTests : EffectScene
 		Animation anim = null;
 		Player.Build(() =>
 		{
-			anim = Clips(Make("lever", Vector3.zero), 1f, "wobble", "fall");
+			anim = Scenes.Clips(Make("lever", Vector3.zero), "wobble", "fall");
 			lever = anim.gameObject.AddComponent<EffectAnimationAlternator>();
 			lever.animationToSwitch = anim;
 			lever.clip0 = "wobble";
@@ -511,7 +489,7 @@ public class EffectTests : EffectScene
 		GameObject room = null, steam = null, laser = null;
 		Player.Build(() =>
 		{
-			door = Clips(Make("door", Vector3.zero), 1f, "open");
+			door = Scenes.Clips(Make("door", Vector3.zero), "open");
 			room = Make("room", Vector3.zero);
 			byDoor = door.gameObject.AddComponent<ActivateGOByAnimation>();
 			byDoor.source = door;
@@ -571,7 +549,7 @@ public class EffectTests : EffectScene
 		Player.Build(() =>
 		{
 			view = Scenes.Cameras();
-			fan = Clips(Make("fan", new Vector3(2f, 0f, 0f)), 1f, "spin");
+			fan = Scenes.Clips(Make("fan", new Vector3(2f, 0f, 0f)), "spin");
 			fan.wrapMode = WrapMode.Loop;
 			AnimationBoundsTrigger inView = fan.gameObject.AddComponent<AnimationBoundsTrigger>();
 			inView.animation = fan;
@@ -610,7 +588,7 @@ public class EffectTests : EffectScene
 		GameObject[] frames = new GameObject[3];
 		Player.Build(() =>
 		{
-			Animation anim = Clips(Make("wheel", Vector3.zero), 1f, "a", "b", "c");
+			Animation anim = Scenes.Clips(Make("wheel", Vector3.zero), "a", "b", "c");
 			cycle = anim.gameObject.AddComponent<EffectAnimationCycled>();
 			cycle.animationToSwitch = anim;
 			cycle.cycleStates = new[] { "a", "b", "c" };

@@ -16,7 +16,6 @@ public class HeroTests : GameTest
 		return anim;
 	}
 
-	// The hero prefab: rigidbody (gravity from the motor), sphere, motor, sprite animation, bubble, skin holder; tagged Player.
 	internal static Mimpi Hero(Vector3 at)
 	{
 		GameObject go = Make("Mimpi", at);
@@ -43,13 +42,6 @@ public class HeroTests : GameTest
 		return mimpi;
 	}
 
-	// Keyboard input made the active scheme (as the settings screen would) before the scene wakes.
-	static void Keys()
-	{
-		new GameObject("KeyboardInput").AddComponent<KeyboardInput>();
-		InputControl.SetInputController(InputControl.ControlType.KEYBOARD);
-	}
-
 	static GameObject Box(Vector3 at, Vector3 size, bool trigger = false)
 	{
 		GameObject go = Make("box", at);
@@ -62,7 +54,7 @@ public class HeroTests : GameTest
 	static Mimpi Scene(Action more, Vector3 at)
 	{
 		Mimpi mimpi = null;
-		Keys();
+		Scenes.Keyboard();
 		Player.Build(() =>
 		{
 			Scenes.Cameras();
@@ -73,28 +65,19 @@ public class HeroTests : GameTest
 		return mimpi;
 	}
 
-	static CheckPoint Check(int uid, Vector3 at)
-	{
-		CheckPoint cp = Box(at, new Vector3(1f, 2f, 1f), true).AddComponent<CheckPoint>();
-		cp.UID = uid;
-		cp.resety = new EffectBase[0];
-		return cp;
-	}
-
 	// Level 1 ("lvl1"): checkpoints 101 at x 0 and 102 at x 6 on a floor up to x 10, water beyond it, the hero at 101.
 	static Mimpi Level(Action more = null)
 	{
 		Mimpi mimpi = null;
-		Keys();
+		Scenes.Keyboard();
 		Player.RegisterScene("lvl1", () =>
 		{
-			Scenes.Cameras();
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+			Scenes.TouchLevel();
 			Make("Dpad", Vector3.zero).AddComponent<DpadInput>();
 			Make("Level", Vector3.zero).AddComponent<CheckPointManager>();
 			Box(new Vector3(4f, 0f, 0f), new Vector3(12f, 1f, 1f));
-			Check(101, new Vector3(0f, 1.5f, 0f));
-			Check(102, new Vector3(6f, 1.5f, 0f));
+			Scenes.CheckPoint(101, new Vector3(0f, 1.5f, 0f));
+			Scenes.CheckPoint(102, new Vector3(6f, 1.5f, 0f));
 			Box(new Vector3(14f, -2f, 0f), new Vector3(8f, 4f, 1f), true).AddComponent<SwimableLiquid>();
 			mimpi = Hero(new Vector3(0f, 1f, 0f));
 			if (more != null) more();
@@ -383,9 +366,7 @@ public class HeroTests : GameTest
 		foreach (string name in new[] { "SkinDefault", "SkinPack1A", "SkinPack1B" })
 		{
 			GameObject skin = Player.Prefab(name);
-			Animation anim = skin.AddComponent<Animation>();
-			foreach (string clip in new[] { "Stand", "Walk" })
-				anim.AddClip(Clip(1f), clip);
+			Scenes.Clips(skin, "Stand", "Walk");
 			Resources.Register("Skins/" + name, skin);
 		}
 	}
@@ -513,7 +494,7 @@ public class HeroTests : GameTest
 		Player.RegisterScene("LoadScene", () => { });
 		Mimpi mimpi = Level(() =>
 		{
-			Make("PersistentManager", Vector3.zero).AddComponent<LvlToLoad>().initMenu = false;
+			Scenes.Persistent();
 			spot = Make("spot", new Vector3(2f, 3f, 0f));
 			spot.SetActive(false);
 			old = spot.AddComponent<EffectCharacterAnimator>();

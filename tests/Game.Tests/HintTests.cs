@@ -20,8 +20,7 @@ public class HintTests : GameTest
 		Scenes.Popup();
 		Player.RegisterScene("lvl1", () =>
 		{
-			Scenes.Cameras();
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+			Scenes.TouchLevel();
 			GameObject area = Make("HintZone", Vector3.zero);
 			area.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
 			zone = area.AddComponent<HintTrigger>();
@@ -31,21 +30,13 @@ public class HintTests : GameTest
 			hud.AddComponent<Animation>();
 			controller = hud.AddComponent<HintController>();
 			controller.lightBulb = Make("bulb", Vector3.zero);
-			controller.bulbButton = HudButton(new Vector3(6f, 3f, 0f));
-			controller.boneButton = HudButton(new Vector3(-6f, 3f, 0f));
+			controller.bulbButton = Scenes.HudButton<TouchButton>(new Vector3(6f, 3f, 0f));
+			controller.boneButton = Scenes.HudButton<TouchButton>(new Vector3(-6f, 3f, 0f));
 		});
 		CheckPointManager.MimpiPosition = away;
 		Player.Start("lvl1");
 		InGameMenuGUI.Init();
 		Player.Frame(dt);
-	}
-
-	static TouchButton HudButton(Vector3 position)
-	{
-		GameObject go = Make("button", position);
-		go.layer = 8;
-		go.AddComponent<BoxCollider>();
-		return go.AddComponent<TouchButton>();
 	}
 
 	static void TapHud(TouchButton button)
@@ -93,20 +84,13 @@ public class HintTests : GameTest
 		HintakControl creature = null;
 		Player.Build(() =>
 		{
-			Scenes.Cameras();
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+			Scenes.TouchLevel();
 			GameObject go = Make("Hintak", Vector3.zero);
 			go.AddComponent<BoxCollider>();
 			creature = go.AddComponent<HintakControl>();
 			creature.eyeOpen = Make("open", Vector3.zero);
 			creature.eyeClosed = Make("closed", Vector3.zero);
-			creature.anim = go.AddComponent<Animation>();
-			foreach (string clip in new[] { "sleep", "hint" })
-			{
-				AnimationClip c = new AnimationClip();
-				c.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, 1f, 1f));
-				creature.anim.AddClip(c, clip);
-			}
+			creature.anim = Scenes.Clips(go, "sleep", "hint");
 			creature.sleepClip = "sleep";
 			creature.hintClip = "hint";
 			creature.sleepParticles = go.AddComponent<ParticleSystem>();
@@ -135,7 +119,6 @@ public class HintTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// The HINTS screen prefab: its camera target, HintControlGUI with its scroller, navigation and item prefab.
 	static GameObject HintsScreen()
 	{
 		GameObject screen = Player.Prefab("ScreenHints");
@@ -219,8 +202,7 @@ public class HintTests : GameTest
 		HintSelector selector = null;
 		Player.Build(() =>
 		{
-			Scenes.Cameras();
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+			Scenes.TouchLevel();
 			GameObject go = Make("HintSelector", Vector3.zero);
 			go.layer = 8;
 			go.AddComponent<BoxCollider>().size = new Vector3(12f, 4f, 1f);
@@ -282,8 +264,8 @@ public class HintTests : GameTest
 		foreach (float side in new[] { -1f, 1f })
 		{
 			Scenes.Tap(MenuCameraGUI.GetCamera(), Vector3.zero, dt);
-			Swipe(new Vector3(200f * side, 0f, 0f));
-			Swipe(new Vector3(0f, -200f, 0f));
+			Scenes.Swipe(new Vector3(200f * side, 0f, 0f));
+			Scenes.Swipe(new Vector3(0f, -200f, 0f));
 		}
 		Assert.Equal(2, SaveManager.GetTotalBulbs());
 		MenuCameraGUI.NavigateBack();
@@ -291,17 +273,6 @@ public class HintTests : GameTest
 		Tap(items[0]);
 		Assert.Equal(1, SaveManager.GetHint(131).count);
 		Assert.Empty(Player.errors);
-	}
-
-	static void Swipe(Vector3 move)
-	{
-		Input.mousePosition = new Vector3(600f, 400f, 0f);
-		Input.SetMouseButton(0, true);
-		Player.Frame(dt);
-		Input.mousePosition += move;
-		Player.Frame(dt);
-		Input.SetMouseButton(0, false);
-		Player.Frame(dt);
 	}
 
 	TutorialTrigger tutorial;
@@ -387,10 +358,8 @@ public class HintTests : GameTest
 		Assert.True(prompt.activeSelf);
 
 		TutorialTriggerAnimationChanged done = tutorial.gameObject.AddComponent<TutorialTriggerAnimationChanged>();
-		done.targetAnimation = Make("door", Vector3.zero).AddComponent<Animation>();
-		done.targetClip = new AnimationClip { name = "open" };
-		done.targetClip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, 1f, 1f));
-		done.targetAnimation.AddClip(done.targetClip, "open");
+		done.targetAnimation = Scenes.Clips(Make("door", Vector3.zero), "open");
+		done.targetClip = done.targetAnimation.clip;
 		Player.Frame(dt);
 		Assert.True(tutorial.gameObject.activeSelf);
 		done.targetAnimation.Play("open");

@@ -25,24 +25,10 @@ public class InputTests : GameTest
 		public override bool GetCursorButtonDown() { return button; }
 	}
 
-	static Camera Level()
+	static Camera Menu()
 	{
-		Camera main = Scenes.Cameras();
-		Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
-		return main;
-	}
-
-	static Camera Menu(Screen screen)
-	{
-		GameObject holder = Make("MenuCamera", new Vector3(0f, 0f, -10f));
-		Camera camera = holder.AddComponent<Camera>();
-		camera.orthographic = true;
-		MenuCameraGUI menu = holder.AddComponent<MenuCameraGUI>();
-		menu.camera = camera;
-		menu.transitionMaterial = new Material(Shader.Find("Transition"));
-		Make(screen.ToString(), new Vector3(0f, 0f, -10f)).AddComponent<MenuCameraTargetGUI>().menuScreen = screen;
-		Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
-		return camera;
+		Scenes.Fingers();
+		return Scenes.Menu(Screen.START);
 	}
 
 	static GameObject Pad(string name, Vector3 at, int layer)
@@ -55,7 +41,6 @@ public class InputTests : GameTest
 
 	static Vector2 On(Camera camera, Vector3 world) { return camera.WorldToScreenPoint(world); }
 
-	// One finger (the mouse) down at a point, moved through the others, lifted at the last.
 	static void Drag(Camera camera, params Vector3[] path)
 	{
 		Input.SetMouseButton(0, true);
@@ -67,8 +52,6 @@ public class InputTests : GameTest
 		Input.SetMouseButton(0, false);
 		Player.Frame(dt);
 	}
-
-	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
 
 	static Touch Finger(int id, Vector2 at) { return new Touch { fingerId = id, position = at, phase = TouchPhase.Stationary }; }
 
@@ -101,8 +84,7 @@ public class InputTests : GameTest
 	[Fact]
 	public void NoInputReadsWhileDisabledAndTheDetectorTakesAPluggedGamepad()
 	{
-		KeyboardInput keys = Scheme<KeyboardInput>();
-		InputControl.SetInputController(InputControl.ControlType.KEYBOARD);
+		KeyboardInput keys = Scenes.Keyboard();
 		Input.SetAxis("Horizontal", 1f);
 		Input.SetButton("Jump", true);
 		AbstractInput.enableInput = false;
@@ -135,7 +117,7 @@ public class InputTests : GameTest
 		Camera camera = null;
 		Player.Build(() =>
 		{
-			camera = Menu(Screen.START);
+			camera = Menu();
 			cursor = Make("cursor", Vector3.zero).AddComponent<VirtualCursor>();
 			cursor.hudCam = camera;
 			cursor.transform.parent = camera.transform;
@@ -170,7 +152,7 @@ public class InputTests : GameTest
 		DpadInput dpad = null;
 		Player.Build(() =>
 		{
-			Level();
+			Scenes.TouchLevel();
 			s = Pad("stick", new Vector3(-5f, -3f, 0f), 8).AddComponent<TStick>();
 			j = Pad("jump", new Vector3(5f, -3f, 0f), 8).AddComponent<TouchButton>();
 			dpad = Make("dpad", Vector3.zero).AddComponent<DpadInput>();
@@ -240,7 +222,7 @@ public class InputTests : GameTest
 		Scenes.InGameScreensBut();
 		Player.Build(() =>
 		{
-			main = Level();
+			main = Scenes.TouchLevel();
 			InGameMenuGUI.Init();
 			CameraManager.GetCamera(CameraManager.CameraType.hud).nearClipPlane = 1f;
 			Make("floor", Vector3.zero).AddComponent<BoxCollider>().size = new Vector3(30f, 1f, 1f);
@@ -287,7 +269,7 @@ public class InputTests : GameTest
 		Camera camera = null;
 		Player.Build(() =>
 		{
-			camera = Menu(Screen.START);
+			camera = Menu();
 			button = Scenes.Button<FunctionButtonGUI>(null, new Vector3(2f, 0f, 0f));
 			other = Scenes.Button<FunctionButtonGUI>(null, new Vector3(-2f, 0f, 0f));
 			button.CullingScreen = other.CullingScreen = Screen.START;
@@ -313,7 +295,7 @@ public class InputTests : GameTest
 		Camera camera = null;
 		Player.Build(() =>
 		{
-			camera = Menu(Screen.START);
+			camera = Menu();
 			button = Scenes.Button<FunctionButtonGUI>(null, new Vector3(2f, 0f, 0f));
 			button.CullingScreen = Screen.START;
 		});
@@ -346,8 +328,8 @@ public class InputTests : GameTest
 		Camera camera = null;
 		Player.Build(() =>
 		{
-			Level();
-			camera = Menu(Screen.START);
+			Scenes.TouchLevel();
+			camera = Menu();
 			hud = Pad("hud", new Vector3(4f, 3f, 0f), 8).AddComponent<TouchButton>();
 			drag = Scenes.Button<TouchDragGUI>(null, new Vector3(-2f, 0f, 0f));
 			drag.dragTarget = Make("target", new Vector3(-2f, 0f, 1f)).transform;
@@ -359,10 +341,9 @@ public class InputTests : GameTest
 		Assert.Equal(1, released);
 
 		Drag(camera, new Vector3(-2f, 0f, 0f), new Vector3(-1f, 1f, 0f), new Vector3(1f, 2f, 0f));
-		Near(new Vector3(1f, 2f, 1f), drag.dragTarget.position);
+		Scenes.Near(new Vector3(1f, 2f, 1f), drag.dragTarget.position, 0.01f);
 
-		Scheme<KeyboardInput>();
-		InputControl.SetInputController(InputControl.ControlType.KEYBOARD);
+		Scenes.Keyboard();
 		drag.OnActionHandler += b => acted++;
 		drag.menuNav = Make("nav", Vector3.zero).AddComponent<MenuNavigation>();
 		drag.menuNavSelected = true;
@@ -379,7 +360,7 @@ public class InputTests : GameTest
 		Camera main = null;
 		Player.Build(() =>
 		{
-			main = Level();
+			main = Scenes.TouchLevel();
 			GameObject go = Pad("slider", new Vector3(0f, 1f, 0f), 0);
 			go.GetComponent<BoxCollider>().size = new Vector3(2f, 0.5f, 1f);
 			slider = go.AddComponent<TouchSlider>();
@@ -425,7 +406,7 @@ public class InputTests : GameTest
 		Camera main = null;
 		Player.Build(() =>
 		{
-			main = Level();
+			main = Scenes.TouchLevel();
 			knob = Pad("knob", Vector3.zero, 0).AddComponent<TouchRotator>();
 			knob.GetComponent<BoxCollider>().size = new Vector3(3f, 3f, 1f);
 			knob.maxAngle = 45f;
@@ -465,7 +446,7 @@ public class InputTests : GameTest
 		Camera main = null;
 		Player.Build(() =>
 		{
-			main = Level();
+			main = Scenes.TouchLevel();
 			mover = Pad("mover", Vector3.zero, 0).AddComponent<ObjectFingerMover>();
 			mover.min = new Vector2(-1f, -1f);
 			mover.max = new Vector2(2f, 1f);
@@ -481,12 +462,12 @@ public class InputTests : GameTest
 		Player.Frames(2, dt);
 		Drag(main, Vector3.zero, new Vector3(1f, 0.5f, 0f), new Vector3(5f, 3f, 0f));
 		Player.Frames(10, dt);
-		Near(new Vector3(2f, 1f, 0f), mover.transform.position);
+		Scenes.Near(new Vector3(2f, 1f, 0f), mover.transform.position, 0.01f);
 
 		mover.movable = false;
 		Drag(main, new Vector3(2f, 1f, 0f), new Vector3(0f, 0f, 0f));
 		Player.Frames(10, dt);
-		Near(new Vector3(2f, 1f, 0f), mover.transform.position);
+		Scenes.Near(new Vector3(2f, 1f, 0f), mover.transform.position, 0.01f);
 
 		Player.Frames(60, dt);
 		Assert.Equal(-2f, heavy.transform.position.y, 2);

@@ -6,7 +6,6 @@ public class LevelFlowTests : GameTest
 {
 	const float dt = 1f / 30f;
 
-	// Scene 0's persistent manager: LvlToLoad (initMenu as given), the input schemes and the finger events.
 	static LvlToLoad Manager(GameObject go, bool initMenu)
 	{
 		go.tag = "PersistentManager";
@@ -18,43 +17,15 @@ public class LevelFlowTests : GameTest
 		return lvl;
 	}
 
+	// The hero prefab CheckPointManager spawns.
 	static GameObject Hero()
 	{
 		GameObject go = Player.Prefab("Mimpi");
 		go.tag = "Player";
 		go.AddComponent<Rigidbody>();
 		go.AddComponent<SphereCollider>().radius = 0.5f;
-		MimpiAnimationController anim = go.AddComponent<MimpiAnimationController>();
-		anim.sprite = go.AddComponent<tk2dAnimatedSprite>();
-		anim.sprite.anim = new tk2dSpriteAnimation();
-		GameObject bubble = Player.Prefab("bubble");
-		bubble.transform.parent = go.transform;
-		anim.bubble = bubble;
-		BubbleController bc = bubble.AddComponent<BubbleController>();
-		bc.hitAnim = bubble.AddComponent<Animation>();
-		bubble.AddComponent<tk2dAnimatedSprite>().anim = new tk2dSpriteAnimation();
-		bubble.AddComponent<MeshRenderer>();
-		bc.bCollider = bubble.AddComponent<SphereCollider>();
-		Mimpi mimpi = go.AddComponent<Mimpi>();
-		mimpi.bubble = bc;
-		MimpiMotorRigid motor = go.AddComponent<MimpiMotorRigid>();
-		motor.bubble = bc;
-		motor.particles = go.AddComponent<ParticleSystem>();
+		Scenes.Dog(go, Player.Prefab("bubble"));
 		return go;
-	}
-
-	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.05f, expected + " != " + actual); }
-
-	static CheckPoint CheckPointAt(int uid, float x)
-	{
-		GameObject go = Make("checkpoint" + uid, new Vector3(x, 0f, 0f));
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(2f, 4f, 2f);
-		CheckPoint cp = go.AddComponent<CheckPoint>();
-		cp.UID = uid;
-		cp.resety = new EffectBase[0];
-		return cp;
 	}
 
 	[Fact]
@@ -106,7 +77,7 @@ public class LevelFlowTests : GameTest
 		{
 			cameraMain = Scenes.Cameras().gameObject;
 			cameraMain.SetActive(false);
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+			Scenes.Fingers();
 			HiddenObjects ho = Make("ho", Vector3.zero).AddComponent<HiddenObjects>();
 			ho.cam = cameraMain.camera;
 			ho.camHud = GameObject.FindWithTag("HudCamera").camera;
@@ -137,19 +108,10 @@ public class LevelFlowTests : GameTest
 	static void Level(GameObject hero, CheckPoint[] checkpoints)
 	{
 		Scenes.Cameras();
-		checkpoints[0] = CheckPointAt(101, 2f);
-		checkpoints[1] = CheckPointAt(102, 10f);
+		checkpoints[0] = Scenes.CheckPoint(101, new Vector3(2f, 0f, 0f));
+		checkpoints[1] = Scenes.CheckPoint(102, new Vector3(10f, 0f, 0f));
 		Make("floor", new Vector3(0f, -1f, 0f)).AddComponent<BoxCollider>().size = new Vector3(40f, 1f, 2f);
 		Make("gameManager", Vector3.zero).AddComponent<CheckPointManager>().playerPrefab = hero;
-	}
-
-	static GameObject Walker(Vector3 position)
-	{
-		GameObject go = Make("walker", position);
-		go.tag = "Player";
-		go.AddComponent<Rigidbody>().useGravity = false;
-		go.AddComponent<SphereCollider>().radius = 0.5f;
-		return go;
 	}
 
 	static T Trigger<T>(Vector3 position) where T : Component
@@ -179,7 +141,7 @@ public class LevelFlowTests : GameTest
 		Player.Start("lvl1");
 		Player.Frames(10, dt);
 		GameObject player = GameObject.FindWithTag("Player");
-		Near(cps[0].getSpawnPos(), player.transform.position);
+		Scenes.Near(cps[0].getSpawnPos(), player.transform.position, 0.05f);
 		Assert.Equal(101, SaveManager.GetCurrentSlot().lastVisitedCheckpoint);
 
 		player.transform.position = new Vector3(10f, 0f, 0f);
@@ -194,7 +156,7 @@ public class LevelFlowTests : GameTest
 
 		CheckPointManager.Respawn();
 		Player.Frames(5, dt);
-		Near(cps[1].getSpawnPos(), player.transform.position);
+		Scenes.Near(cps[1].getSpawnPos(), player.transform.position, 0.05f);
 		Assert.Empty(Player.errors);
 	}
 
@@ -210,13 +172,13 @@ public class LevelFlowTests : GameTest
 		Scenes.InGameScreensBut();
 		Player.Start("lvl1");
 		Player.Frames(10, dt);
-		Near(cps[1].getSpawnPos(), GameObject.FindWithTag("Player").transform.position);
+		Scenes.Near(cps[1].getSpawnPos(), GameObject.FindWithTag("Player").transform.position, 0.05f);
 		Assert.Equal(102, SaveManager.GetCurrentSlot().lastVisitedCheckpoint);
 
 		lvl.checkPointToLoadUID = 999;
 		Application.LoadLevel("lvl1");
 		Player.Frames(10, dt);
-		Near(cps[0].getSpawnPos(), GameObject.FindWithTag("Player").transform.position);
+		Scenes.Near(cps[0].getSpawnPos(), GameObject.FindWithTag("Player").transform.position, 0.05f);
 		Assert.Equal(101, SaveManager.GetCurrentSlot().lastVisitedCheckpoint);
 		Assert.Empty(Player.errors);
 	}
@@ -260,7 +222,7 @@ public class LevelFlowTests : GameTest
 		});
 		Player.RegisterScene("lvl2", () =>
 		{
-			Walker(Vector3.zero);
+			Scenes.Walker(Vector3.zero);
 			Make("gameManager", Vector3.zero);
 			ChangeLevel change = Trigger<ChangeLevel>(Vector3.zero);
 			change.newLevel = "lvl3";
@@ -268,7 +230,7 @@ public class LevelFlowTests : GameTest
 		});
 		Player.RegisterScene("lvl3", () =>
 		{
-			Walker(Vector3.zero);
+			Scenes.Walker(Vector3.zero);
 			LevelExit exit = Trigger<LevelExit>(Vector3.zero);
 			exit.loadScene = "LoadScene";
 			exit.newLevelName = "lvl1";
@@ -291,21 +253,12 @@ public class LevelFlowTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// The menu scene showing the timeline: its camera, the screen's camera target and the finger events.
 	static Camera Timeline()
 	{
 		MenuCameraGUI.defaultScreen = MenuCameraGUI.MenuScreen.TIMELINE;
-		GameObject holder = Make("MenuCamera", new Vector3(0f, 0f, -10f));
-		Camera camera = holder.AddComponent<Camera>();
-		camera.orthographic = true;
-		MenuCameraGUI menu = holder.AddComponent<MenuCameraGUI>();
-		menu.camera = camera;
-		menu.transitionMaterial = new Material(Shader.Find("Transition"));
-		Make("timeline", new Vector3(0f, 0f, -10f)).AddComponent<MenuCameraTargetGUI>().menuScreen = MenuCameraGUI.MenuScreen.TIMELINE;
-		return camera;
+		return Scenes.Menu(MenuCameraGUI.MenuScreen.TIMELINE);
 	}
 
-	// A timeline balloon: pointer below, the thumbnail circle and the touch sphere (menu layer) on the balloon.
 	static CheckpointItemGUI Item(GameObject parent, int uid, float x)
 	{
 		GameObject go = Scenes.Child(parent, "item" + uid, new Vector3(x, 0f, 0f));
@@ -384,7 +337,7 @@ public class LevelFlowTests : GameTest
 		Player.RegisterScene("menuScene", () =>
 		{
 			camera = Timeline();
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+			Scenes.Fingers();
 			scroller = Make("scroller", Vector3.zero).AddComponent<ScrollContentGUI>();
 			scroller.foreground = Scenes.Child(scroller.gameObject, "foreground", Vector3.zero);
 			scroller.foregroundScrollingSpeed = -10f;
@@ -411,20 +364,12 @@ public class LevelFlowTests : GameTest
 		{
 			Scenes.Cameras();
 			foreach (int uid in new[] { 999, 202 })
-			{
-				GameObject go = Make("button" + uid, new Vector3(uid == 999 ? -3f : 3f, 0f, 0f));
-				go.layer = 8;
-				go.AddComponent<BoxCollider>();
-				go.AddComponent<ButtonLoadCheckpoint>().checkpointUID = uid;
-			}
+				Scenes.HudButton<ButtonLoadCheckpoint>(new Vector3(uid == 999 ? -3f : 3f, 0f, 0f)).checkpointUID = uid;
 		});
 		Player.RegisterScene("lvl2", () =>
 		{
 			Scenes.Cameras();
-			GameObject go = Make("button", Vector3.zero);
-			go.layer = 8;
-			go.AddComponent<BoxCollider>();
-			ButtonLoadLvl button = go.AddComponent<ButtonLoadLvl>();
+			ButtonLoadLvl button = Scenes.HudButton<ButtonLoadLvl>(Vector3.zero);
 			button.loadScene = "LoadScene";
 			button.sceneToLoad = "lvl1";
 		});
@@ -440,7 +385,7 @@ public class LevelFlowTests : GameTest
 		Assert.Equal("lvl2", Application.loadedLevelName);
 		Assert.Equal(202, lvl.checkPointToLoadUID);
 
-		Scenes.Tap(CameraManager.GetCamera(CameraManager.CameraType.hud), Vector3.zero, dt);
+		Scenes.Tap(hud, Vector3.zero, dt);
 		Player.Frames(60, dt);
 		Assert.Equal("LoadScene", Application.loadedLevelName);
 		Assert.Equal("lvl1", lvl.levelToLoad);
@@ -481,7 +426,7 @@ public class LevelFlowTests : GameTest
 		Player.RegisterScene("lvl1", () =>
 		{
 			loader = Make("loader", Vector3.zero).AddComponent<AsyncLevelLoader>();
-			Walker(new Vector3(10f, 0f, 0f));
+			Scenes.Walker(new Vector3(10f, 0f, 0f));
 			Make("chunk", Vector3.zero).AddComponent<LevelChunk>().sceneName = "chunk1";
 		});
 		Player.RegisterScene("lvl2", () => Make("lvl2 root", Vector3.zero));

@@ -18,20 +18,20 @@ public class LibraryTests : GameTest
 		Assert.Equal(new[] { 1, 2, 0 }, graph.arcs);
 	}
 
-	static RageSpline Square(string name)
+	// A line missing the shape leaves it whole; one across it cuts it into two child shapes.
+	[Fact]
+	public void SplitCutsAClosedShapeIntoTwoChildShapesAlongALineAcrossIt()
 	{
-		RageSpline shape = Make(name, new Vector3(10f, 0f, 0f)).AddComponent<RageSpline>();
+		RageSpline shape = Make("rock", new Vector3(10f, 0f, 0f)).AddComponent<RageSpline>();
 		shape.gameObject.AddComponent<MeshFilter>();
 		shape.fillColor = Color.red;
 		foreach (Vector2 p in new[] { new Vector2(-1f, -1f), new Vector2(1f, -1f), new Vector2(1f, 1f), new Vector2(-1f, 1f) })
 			shape.AddPoint(shape.GetPointCount(), p, Vector3.zero, Vector3.zero, 1f, false);
-		return shape;
-	}
+		RageCutter.Split(shape, new Vector2(20f, 0f), Vector2.up);
+		Assert.Equal(4, shape.GetPointCount());
+		Assert.NotNull(shape.GetComponent<MeshFilter>());
+		Assert.Equal(0, shape.transform.childCount);
 
-	[Fact]
-	public void SplitCutsAClosedShapeIntoTwoChildShapesAlongTheLine()
-	{
-		RageSpline shape = Square("rock");
 		RageCutter.Split(shape, new Vector2(10f, 0f), Vector2.up);
 		GameObject rock = GameObject.Find("rock");
 		Assert.Null(rock.GetComponent<RageSpline>());
@@ -45,15 +45,5 @@ public class LibraryTests : GameTest
 			foreach (RageSpline.Point p in piece.points)
 				Assert.True(side == "rockL" ? p.position.x <= 10.001f : p.position.x >= 9.999f);
 		}
-	}
-
-	[Fact]
-	public void SplitAlongALineMissingTheShapeLeavesItWhole()
-	{
-		RageSpline shape = Square("rock");
-		RageCutter.Split(shape, new Vector2(20f, 0f), Vector2.up);
-		Assert.Equal(4, shape.GetPointCount());
-		Assert.NotNull(shape.GetComponent<MeshFilter>());
-		Assert.Equal(0, shape.transform.childCount);
 	}
 }

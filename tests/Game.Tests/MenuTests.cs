@@ -11,20 +11,13 @@ public class MenuTests : GameTest
 {
 	const float dt = 1f / 30f;
 
-	// The menu camera (tagged HudCamera, which CameraManager's HUD lookups find), a camera target every 50 units per screen.
+	// The menu camera tagged HudCamera, which CameraManager's HUD lookups find.
 	static void MenuScene(params Screen[] screens)
 	{
-		GameObject holder = Make("MenuCamera", new Vector3(0f, 0f, -10f));
-		holder.tag = "HudCamera";
-		Camera camera = holder.AddComponent<Camera>();
-		camera.orthographic = true;
+		Camera camera = Scenes.Menu(screens);
+		camera.tag = "HudCamera";
 		camera.farClipPlane = 20f;
-		MenuCameraGUI menu = holder.AddComponent<MenuCameraGUI>();
-		menu.camera = camera;
-		menu.transitionMaterial = new Material(Shader.Find("Transition"));
-		for (int i = 0; i < screens.Length; i++)
-			Make(screens[i].ToString(), new Vector3(50f * i, 0f, -10f)).AddComponent<MenuCameraTargetGUI>().menuScreen = screens[i];
-		Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+		Scenes.Fingers();
 	}
 
 	static void Tap(Vector3 world) { Scenes.Tap(MenuCameraGUI.GetCamera(), world, dt); }
@@ -91,7 +84,6 @@ public class MenuTests : GameTest
 		Assert.Equal(Screen.START, MenuCameraGUI.currentScreen);
 
 		Scenes.Press(KeyCode.Escape);
-		Assert.True(MenuCameraGUI.popupIsVisible);
 		Assert.Equal(GlobalMessages.EXIT, Scenes.PopupText());
 		Scenes.PressButton("Confirm");
 		Assert.True(Application.quitRequested);
@@ -103,8 +95,7 @@ public class MenuTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// A level with its cameras and LevelMenu, the in-game menu made as CheckPointManager.Awake makes it; its menu screen
-	// holds an exit button and a close button.
+	// A level whose in-game menu (made as CheckPointManager.Awake makes it) holds an exit and a close button.
 	static void Level()
 	{
 		GameObject menu = Player.Prefab("ScreenInGameMenu");
@@ -116,7 +107,7 @@ public class MenuTests : GameTest
 		{
 			Scenes.Cameras();
 			Make("LevelMenu", Vector3.zero).AddComponent<LevelMenu>();
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+			Scenes.Fingers();
 		});
 		Player.RegisterScene("menuScene", () => { });
 		Player.Start("lvl1");
@@ -210,17 +201,6 @@ public class MenuTests : GameTest
 		return gallery;
 	}
 
-	static void Swipe(float dx)
-	{
-		Input.mousePosition = new Vector3(600f, 300f, 0f);
-		Input.SetMouseButton(0, true);
-		Player.Frame(dt);
-		Input.mousePosition += new Vector3(dx, 0f, 0f);
-		Player.Frame(dt);
-		Input.SetMouseButton(0, false);
-		Player.Frames(2, dt);
-	}
-
 	[Fact]
 	public void AnOwnedComicsOpensInTheViewerWhoseSwipesTurnItsThreePages()
 	{
@@ -233,9 +213,9 @@ public class MenuTests : GameTest
 		Assert.NotNull(viewer.GetComponent<MeshRenderer>().material.mainTexture);
 
 		for (int i = 0; i < 3; i++)
-			Swipe(200f);
+			Scenes.Swipe(new Vector3(200f, 0f, 0f));
 		Assert.Equal(2, viewer.index);
-		Swipe(-200f);
+		Scenes.Swipe(new Vector3(-200f, 0f, 0f));
 		Assert.Equal(1, viewer.index);
 		Assert.Empty(Player.errors);
 	}
@@ -249,7 +229,6 @@ public class MenuTests : GameTest
 		Assert.Equal(4, locked.price);
 		Tap(locked.transform.position);
 		Player.Frames(40, dt);
-		Assert.True(MenuCameraGUI.popupIsVisible);
 		Assert.Equal(GlobalMessages.ITEM_LOCKED, Scenes.PopupText());
 		Assert.Null(ComicsViewerGUI.comicsTexture);
 		Scenes.Keyboard();

@@ -132,9 +132,9 @@ public class MoverTests : EffectScene
 		EffectToggle button = null;
 		Player.Build(() =>
 		{
-			TapScene();
+			Scenes.TouchLevel();
 			GameObject go = Make("door", new Vector3(3f, 0f, 0f));
-			Animation anim = Clips(go, 1f, "preasuredoor-open", "preasuredoor-close");
+			Animation anim = Scenes.Clips(go, "preasuredoor-open", "preasuredoor-close");
 			foreach (AnimationState s in anim) s.clip.AddEvent(new AnimationEvent { functionName = "animationDone", time = 1f });
 			door = go.AddComponent<PreasureDoorControl>();
 			door.doorAnim = anim;
@@ -229,13 +229,13 @@ public class MoverTests : EffectScene
 		CheckPoint checkPoint = null;
 		Player.Build(() =>
 		{
-			view = TapScene();
+			view = Scenes.TouchLevel();
 			GameObject go = Make("room", new Vector3(30f, 0f, 0f));
 			room = go.AddComponent<RoomDoorController>();
 			room.masterAnimation = go.AddComponent<EffectAnimation>();
-			room.masterAnimation.animationToSwitch = Clips(Make("walls", Vector3.zero), 1f, "shake");
+			room.masterAnimation.animationToSwitch = Scenes.Clips(Make("walls", Vector3.zero), "shake");
 			room.doorCloseAnimation = go.AddComponent<EffectAnimation>();
-			room.doorCloseAnimation.animationToSwitch = Clips(Make("leaf", Vector3.zero), 1f, "slam");
+			room.doorCloseAnimation.animationToSwitch = Scenes.Clips(Make("leaf", Vector3.zero), "slam");
 			handle = Lamp(new Vector3(30f, 2f, 0f));
 			room.doorTouchSwitch = Switch<SwitchTouch>(handle.gameObject, handle);
 			room.doorTouchSwitch.resetting = false;

@@ -10,8 +10,7 @@ public partial class PuzzleTests : GameTest
 	static Camera Level()
 	{
 		Make("CentralDispatch", Vector3.zero).AddComponent<CentralDispatch>();
-		Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
-		Camera main = Scenes.Cameras();
+		Camera main = Scenes.TouchLevel();
 		main.gameObject.AddComponent<AudioListener>();
 		return main;
 	}
@@ -47,28 +46,11 @@ public partial class PuzzleTests : GameTest
 		return box;
 	}
 
-	// An Animation holding one-second clips under the given names.
-	static Animation Anim(GameObject go, params string[] clips)
-	{
-		Animation anim = go.AddComponent<Animation>();
-		foreach (string name in clips)
-		{
-			AnimationClip clip = new AnimationClip { name = name };
-			clip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, 1f, 0f));
-			anim.AddClip(clip, name);
-		}
-		return anim;
-	}
-
-	// The hero as the level's CheckPointManager knows it (tagged Player, kinematic body, collider), no input.
+	// The hero without input.
 	static Mimpi Hero(Vector3 at)
 	{
-		GameObject hero = Make("Mimpi", at);
-		hero.tag = "Player";
-		hero.AddComponent<SphereCollider>().radius = 0.3f;
-		hero.AddComponent<Rigidbody>().isKinematic = true;
+		GameObject hero = Scenes.Hero(at);
 		hero.AddComponent<MimpiMotorRigid>().enabled = false;
-		CheckPointManager.player = hero;
 		return hero.AddComponent<Mimpi>();
 	}
 
@@ -191,7 +173,7 @@ public partial class PuzzleTests : GameTest
 			car.startSwitch = cabin.AddComponent<SwitchCollisionStay>();
 			car.cabin_light = Scenes.Child(cabin, "light", Vector3.zero);
 			car.pathAnimation = cabin.AddComponent<EffectAnimationCycled>();
-			car.pathAnimation.animationToSwitch = Anim(cabin, "jizda");
+			car.pathAnimation.animationToSwitch = Scenes.Clips(cabin, "jizda");
 			car.pathAnimation.cycleStates = new[] { "jizda" };
 			car.cloudManager = manager;
 		});
@@ -209,7 +191,22 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// The portal: tap, water run, cloud spawner, oven with its door, motor, teleport.
+	// The portal: tap, water run, cloud spawner, oven with its door, motor, teleport; 40 frames run.
+	static PortalPuzzle Portal(int maxClouds)
+	{
+		PortalPuzzle portal = null;
+		Player.Build(() =>
+		{
+			Level();
+			GameObject cloud = Player.Prefab("cloud");
+			Cloud(cloud, null, null);
+			portal = Portal(cloud);
+			portal.maxClouds = maxClouds;
+		});
+		Player.Frames(40, dt);
+		return portal;
+	}
+
 	static PortalPuzzle Portal(GameObject cloudPrefab)
 	{
 		GameObject go = Make("portal", Vector3.zero);
@@ -227,7 +224,7 @@ public partial class PuzzleTests : GameTest
 		portal.waterDrop = portal.particleSystem = water;
 		portal.waterTrigger = Scenes.Child(go, "waterTrigger", Vector3.zero).AddComponent<SwitchTrigger>();
 		portal.kohoutekButton = Box(go, "tap", new Vector3(-4f, 2f, 0f), Vector3.one, false).gameObject.AddComponent<TouchButton>();
-		portal.kohoutekAnimation = Anim(portal.kohoutekButton.gameObject, "zaseknut", "spadl");
+		portal.kohoutekAnimation = Scenes.Clips(portal.kohoutekButton.gameObject, "zaseknut", "spadl");
 		portal.kohoutekZaseknut = portal.kohoutekAnimation["zaseknut"].clip;
 		portal.kohoutekSpadl = portal.kohoutekAnimation["spadl"].clip;
 		portal.cloudDetector = Box(go, "oven", new Vector3(4f, 0f, 0f), new Vector3(2f, 2f, 2f), true).gameObject.AddComponent<CloudDetector>();
@@ -237,7 +234,7 @@ public partial class PuzzleTests : GameTest
 		portal.cloudOrigin = new Vector3(0f, 2f, 0f);
 		portal.cloudMin = new Vector2(-6f, -4f);
 		portal.cloudMax = new Vector2(6f, 1f);
-		portal.motorAnimation = Anim(Scenes.Child(go, "motor", Vector3.zero), "motor");
+		portal.motorAnimation = Scenes.Clips(Scenes.Child(go, "motor", Vector3.zero), "motor");
 		portal.motorAnimation.clip = portal.motorAnimation["motor"].clip;
 		portal.energyOutEffect = Scenes.Child(go, "energy", Vector3.zero).AddComponent<ParticleSystem>();
 		portal.jacobsLadder = Scenes.Child(go, "ladder", new Vector3(100f, 0f, 0f)).AddComponent<JacobsLadder>();
@@ -249,15 +246,7 @@ public partial class PuzzleTests : GameTest
 	[Fact]
 	public void TapWaterMakesACloudChargedInTheShutOvenUntilTheTeleportOpens()
 	{
-		PortalPuzzle portal = null;
-		Player.Build(() =>
-		{
-			Level();
-			GameObject cloud = Player.Prefab("cloud");
-			Cloud(cloud, null, null);
-			portal = Portal(cloud);
-		});
-		Player.Frames(40, dt);
+		PortalPuzzle portal = Portal(4);
 		Tap(portal.kohoutekButton.transform.position);
 		Player.Frames(20, dt);
 		Assert.Equal(1, portal.createdClouds);
@@ -280,16 +269,7 @@ public partial class PuzzleTests : GameTest
 	[Fact]
 	public void TapBreaksPastMaxCloudsAndResetRestoresThePortal()
 	{
-		PortalPuzzle portal = null;
-		Player.Build(() =>
-		{
-			Level();
-			GameObject cloud = Player.Prefab("cloud");
-			Cloud(cloud, null, null);
-			portal = Portal(cloud);
-			portal.maxClouds = 1;
-		});
-		Player.Frames(40, dt);
+		PortalPuzzle portal = Portal(1);
 		Vector3 tap = portal.kohoutekButton.transform.position;
 		Tap(tap);
 		Player.Frames(40, dt);
@@ -312,14 +292,15 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	[Fact]
-	public void RaisedSailsInTheWindMoveTheBoat()
+	// A boat whose sails (lowered) stand in the wind; 10 frames run.
+	static BoatFlowSignal Boat(out FlowController wind)
 	{
 		BoatFlowSignal sails = null;
+		FlowController flow = null;
 		Player.Build(() =>
 		{
 			Level();
-			Wind(new Vector3(2f, 0f, 0f), true);
+			flow = Wind(new Vector3(2f, 0f, 0f), true);
 			GameObject boat = Make("boat", Vector3.zero);
 			sails = Scenes.Child(boat, "sails", new Vector3(2f, 0f, 0f)).AddComponent<BoatFlowSignal>();
 			sails.bounds = new Bounds(Vector3.zero, new Vector3(2f, 2f, 1f));
@@ -327,6 +308,15 @@ public partial class PuzzleTests : GameTest
 			sails.boatMover.posTo = new Vector3(10f, 0f, 0f);
 		});
 		Player.Frames(10, dt);
+		wind = flow;
+		return sails;
+	}
+
+	[Fact]
+	public void RaisedSailsInTheWindMoveTheBoat()
+	{
+		FlowController wind;
+		BoatFlowSignal sails = Boat(out wind);
 		Assert.Equal(0f, sails.boatMover.progress);
 		Drag(new Vector3(2f, -0.5f, 0f), new Vector3(2f, 0.5f, 0f), 5);
 		Player.Frames(30, dt);
@@ -338,18 +328,8 @@ public partial class PuzzleTests : GameTest
 	[Fact]
 	public void SailsAtHalfOrWithoutWindLeaveTheBoatStill()
 	{
-		BoatFlowSignal sails = null;
-		FlowController wind = null;
-		Player.Build(() =>
-		{
-			Level();
-			wind = Wind(new Vector3(2f, 0f, 0f), true);
-			GameObject boat = Make("boat", Vector3.zero);
-			sails = Scenes.Child(boat, "sails", new Vector3(2f, 0f, 0f)).AddComponent<BoatFlowSignal>();
-			sails.bounds = new Bounds(Vector3.zero, new Vector3(2f, 2f, 1f));
-			sails.boatMover = boat.AddComponent<EffectBoatMover>();
-		});
-		Player.Frames(10, dt);
+		FlowController wind;
+		BoatFlowSignal sails = Boat(out wind);
 		Drag(new Vector3(2f, -0.5f, 0f), new Vector3(2f, -0.05f, 0f), 5);
 		Player.Frames(30, dt);
 		Assert.Equal(0f, sails.boatMover.progress);
@@ -363,7 +343,6 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// Finger down on the wheel's rim, then round it anticlockwise by degrees.
 	static void Turn(Vector3 centre, float degrees)
 	{
 		Press(centre + Vector3.right * 0.4f);
@@ -392,8 +371,8 @@ public partial class PuzzleTests : GameTest
 		turbine.snapPoint = holder.GetComponent<TurbinaHolder>();
 		turbine.snapAudio = Sound(go, "snap");
 		turbine.rotorAudio = Sound(go, "rotor");
-		turbine.shakeAnimator = Anim(go, "shake");
-		turbine.rotorAnimator = Anim(Scenes.Child(go, "rotor", Vector3.zero), "turbina_vrtule_idle", "turbina_vrtule_rotate");
+		turbine.shakeAnimator = Scenes.Clips(go, "shake");
+		turbine.rotorAnimator = Scenes.Clips(Scenes.Child(go, "rotor", Vector3.zero), "turbina_vrtule_idle", "turbina_vrtule_rotate");
 		turbine.rotator = Box(holder, "wheel", new Vector3(0f, 2f, 0f), Vector3.one, false).gameObject.AddComponent<WheelRotator>();
 		turbine.rotator.moveSpeed = 720f;
 		turbine.vitr = new[] { wind };

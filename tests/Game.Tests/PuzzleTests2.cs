@@ -5,13 +5,12 @@ using Xunit;
 // L6-L16: fish, bird, mussel, pendulum, granule, switches, piano, rhino, diodes, totem.
 public partial class PuzzleTests
 {
-	// A hungry fish with its mouth trigger, and a fly spawner above it.
 	static FishController Fish(int hunger)
 	{
 		GameObject go = Make("fish", Vector3.zero);
 		FishController fish = go.AddComponent<FishController>();
 		fish.hunger = fish.maxHunger = hunger;
-		fish.eatAnim = Anim(go, "open", "close");
+		fish.eatAnim = Scenes.Clips(go, "open", "close");
 		fish.animClipOpen = "open";
 		fish.animClipClose = "close";
 		fish.swarmEat = fish.swarmDontEat = new InteractiveMeshSwarmControl[0];
@@ -86,8 +85,8 @@ public partial class PuzzleTests
 			fish.max = new Vector3(10f, 10f, 10f);
 			fish.swarmEat = new[] { swarm };
 			fish.sleepParticle = go.AddComponent<ParticleSystem>();
-			fish.oko = Anim(Scenes.Child(go, "eye", Vector3.zero), "FishEye_open", "FishEye_close", "FishEye_reset");
-			fish.anim = Anim(go, "fish-open-new", "fish-close-new", "fish-eat", "fish-swim", "fish-reset");
+			fish.oko = Scenes.Clips(Scenes.Child(go, "eye", Vector3.zero), "FishEye_open", "FishEye_close", "FishEye_reset");
+			fish.anim = Scenes.Clips(go, "fish-open-new", "fish-close-new", "fish-eat", "fish-swim", "fish-reset");
 			fish.eventListener = go.AddComponent<AnimationEventListener>();
 			fish.colliderGlue = Box(go, "back", new Vector3(0f, 0.5f, 0f), new Vector3(1f, 0.5f, 1f), true).gameObject.AddComponent<PlatformGlue>();
 			fish.detector = Box(go, "eyes", new Vector3(3f, 0f, 0f), new Vector3(8f, 2f, 1f), true).gameObject.AddComponent<FishFoodDetector>();
@@ -122,7 +121,7 @@ public partial class PuzzleTests
 			bird = go.AddComponent<BirdController>();
 			bird.detector = Box(go, "beak", Vector3.zero, new Vector3(2f, 2f, 1f), true).gameObject.AddComponent<TagDetector>();
 			bird.detector.tags = new[] { "Enemy" };
-			bird.birdAnim = Anim(go, "ptak_jap_idle", "ptak_jap_attack_02");
+			bird.birdAnim = Scenes.Clips(go, "ptak_jap_idle", "ptak_jap_attack_02");
 			bird.birdAnim["ptak_jap_attack_02"].clip.AddEvent(new AnimationEvent { functionName = "parentFish", time = 0.5f });
 			bird.bodyHelper = go.AddComponent<BirdBodyHelper>();
 			bird.bodyHelper.fishHolder = Scenes.Child(go, "claws", new Vector3(0f, 1f, 0f));
@@ -153,13 +152,12 @@ public partial class PuzzleTests
 		Assert.Empty(Player.errors);
 	}
 
-	// A mussel with its tap collider, an outer catch zone and an inner snapping zone.
 	static MusleController Mussel()
 	{
 		GameObject go = Make("mussel", Vector3.zero);
 		MusleController mussel = go.AddComponent<MusleController>();
 		mussel.tapCollider = Box(go, "shell", new Vector3(0f, -1.5f, 0f), Vector3.one, false).gameObject;
-		mussel.anim = Anim(go, "open", "close");
+		mussel.anim = Scenes.Clips(go, "open", "close");
 		mussel.animClipOpen = "open";
 		mussel.animClipClose = "close";
 		TagDetector outer = Box(go, "catch", Vector3.zero, new Vector3(4f, 1f, 1f), true).gameObject.AddComponent<TagDetector>();
@@ -259,16 +257,12 @@ public partial class PuzzleTests
 			Level();
 			GameObject go = Box(null, "granule", Vector3.zero, new Vector3(2f, 1f, 1f), false).gameObject;
 			granule = go.AddComponent<GranuleControl>();
-			granule.anim = Anim(go, "fall", "slide1", "slide2");
+			granule.anim = Scenes.Clips(go, "fall", "slide1", "slide2");
 			granule.animClip1 = "fall";
 			granule.animClip2 = "slide1";
 			granule.animClip3 = "slide2";
 			granule.glue = Box(go, "top", new Vector3(0f, 0.6f, 0f), new Vector3(2f, 0.2f, 1f), true).gameObject.AddComponent<PlatformGlue>();
-			GameObject hero = Make("Mimpi", new Vector3(-4f, 3f, 0f));
-			hero.tag = "Player";
-			hero.AddComponent<SphereCollider>().radius = 0.3f;
-			dog = hero.AddComponent<Rigidbody>();
-			dog.isKinematic = true;
+			dog = Scenes.Hero(new Vector3(-4f, 3f, 0f)).rigidbody;
 		});
 		Player.Frame(dt);
 		Tap(granule.transform.position);
@@ -374,7 +368,7 @@ public partial class PuzzleTests
 		{
 			GameObject step = Scenes.Child(go, "platform" + i, new Vector3(i, 3f, 0f));
 			NotePlatformController platform = step.AddComponent<NotePlatformController>();
-			platform.anim = Anim(step, "lvl4-piano-nota-prileti", "lvl4-piano-nota-odleti");
+			platform.anim = Scenes.Clips(step, "lvl4-piano-nota-prileti", "lvl4-piano-nota-odleti");
 			platform.redSkin = Scenes.Child(step, "red", Vector3.zero);
 			platform.redSkin.AddComponent<MeshRenderer>();
 			platform.switchTrigger = Switched<ResetterBase>(Box(step, "top", Vector3.zero, new Vector3(0.8f, 0.5f, 1f), true).gameObject);
@@ -430,7 +424,8 @@ public partial class PuzzleTests
 			rhino = go.AddComponent<NosorozciPuzzle>();
 			rhino.audioWalkman = walkman;
 			rhino.animNosorozec = go.AddComponent<EffectAnimationCycled>();
-			rhino.animNosorozec.animationToSwitch = Anim(go, "dance", "stand");
+			rhino.animNosorozec.animationToSwitch = Scenes.Clips(go, "dance", "stand");
+			rhino.animNosorozec.animationToSwitch.playAutomatically = true;
 			rhino.animNosorozec.cycleStates = new[] { "dance", "stand" };
 			rhino.icoNote = Scenes.Child(go, "note", Vector3.zero);
 			rhino.switchTouch = Box(go, "walkman", new Vector3(2f, 0f, 0f), Vector3.one, false).gameObject.AddComponent<SwitchTouch>();

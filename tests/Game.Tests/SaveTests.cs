@@ -6,14 +6,6 @@ public class SaveTests : GameTest
 {
 	const float dt = 1f / 30f;
 
-	// A new run of the game: the engine and the game's statics forgotten, the preferences file kept.
-	void Restart()
-	{
-		Player.Reset();
-		GameStatics.Reset();
-		Application.persistentDataPath = dataPath;
-	}
-
 	[Fact]
 	public void ASavedSlotComesBackInANewRunMergedWithItsBackupWithoutDuplicates()
 	{
@@ -27,7 +19,7 @@ public class SaveTests : GameTest
 		SaveManager.GetPayments().bulbs = 1;
 		SaveManager.Save(true);
 
-		Restart();
+		Scenes.Restart(dataPath);
 		Assert.Equal(new[] { 101, 102, 201 }, SaveManager.GetCurrentSlot().checkpoints);
 		Assert.Equal(new[] { 111 }, SaveManager.GetCurrentSlot().bones);
 		Assert.Equal(3, SaveManager.GetPayments().bulbs);
@@ -69,30 +61,16 @@ public class SaveTests : GameTest
 		Player.RegisterScene("init", () => boots++);
 		Player.RegisterScene("settings", () =>
 		{
-			Scenes.Cameras();
-			Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
-			GameObject button = Make("reset", Vector3.zero);
-			button.layer = 8;
-			button.AddComponent<BoxCollider>();
-			button.AddComponent<ButtonResetSave>();
+			Scenes.TouchLevel();
+			Scenes.HudButton<ButtonResetSave>(Vector3.zero);
 		});
 		Player.Start("settings");
 		Scenes.Tap(CameraManager.GetCamera(CameraManager.CameraType.hud), Vector3.zero, dt);
 		Player.Frames(40, dt);
 		Assert.Equal(1, boots);
-		Restart();
+		Scenes.Restart(dataPath);
 		Assert.Equal(new[] { 101 }, SaveManager.GetCurrentSlot().checkpoints);
 		Assert.Equal(4, SaveManager.GetPayments().bulbs);
-	}
-
-	// A hero's trigger: a Player-tagged body.
-	static GameObject Walker(Vector3 position)
-	{
-		GameObject go = Make("walker", position);
-		go.tag = "Player";
-		go.AddComponent<Rigidbody>().useGravity = false;
-		go.AddComponent<SphereCollider>().radius = 0.5f;
-		return go;
 	}
 
 	static T Pickup<T>(float x) where T : Component
@@ -110,7 +88,7 @@ public class SaveTests : GameTest
 		Player.RegisterScene("lvl1", () =>
 		{
 			Scenes.Cameras();
-			walker = Walker(new Vector3(-5f, 0f, 0f));
+			walker = Scenes.Walker(new Vector3(-5f, 0f, 0f));
 			Pickup<BoneTrigger>(0f).UID = 111;
 			Pickup<BulbTrigger>(5f).UID = 121;
 			GameObject counter = Make("counter", Vector3.zero);
@@ -147,7 +125,7 @@ public class SaveTests : GameTest
 		Player.RegisterScene("lvl1", () =>
 		{
 			Scenes.Cameras();
-			walker = Walker(new Vector3(-5f, 0f, 0f));
+			walker = Scenes.Walker(new Vector3(-5f, 0f, 0f));
 			Pickup<BoneTrigger>(0f).UID = 111;
 			Pickup<BulbTrigger>(2f).UID = 121;
 			Pickup<BoneTrigger>(5f);
@@ -176,11 +154,7 @@ public class SaveTests : GameTest
 		tk2dTextMesh bones = null, bulbs = null, bag = null;
 		Player.RegisterScene("menuScene", () =>
 		{
-			GameObject holder = Make("MenuCamera", new Vector3(0f, 0f, -10f));
-			MenuCameraGUI menu = holder.AddComponent<MenuCameraGUI>();
-			menu.camera = holder.AddComponent<Camera>();
-			menu.transitionMaterial = new Material(Shader.Find("Transition"));
-			Make("start", new Vector3(0f, 0f, -10f)).AddComponent<MenuCameraTargetGUI>().menuScreen = MenuCameraGUI.MenuScreen.START;
+			Scenes.Menu(MenuCameraGUI.MenuScreen.START);
 			UpdateTotalBonesText bonesText = Make("bones", Vector3.zero).AddComponent<UpdateTotalBonesText>();
 			bonesText.CullingScreen = MenuCameraGUI.MenuScreen.START;
 			bones = bonesText.textMesh = bonesText.gameObject.AddComponent<tk2dTextMesh>();

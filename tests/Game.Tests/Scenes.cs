@@ -1,6 +1,7 @@
 using UnityEngine;
+using Screen = MenuCameraGUI.MenuScreen;
 
-// Scene parts that several test classes build: level cameras, keyboard input, menu prefabs, taps.
+// Scene parts that several test classes build: cameras, heroes, clips, checkpoints, input, menu prefabs, taps.
 static class Scenes
 {
 	public static readonly string[] InGameScreens = { "ScreenInGameMenu", "ScreenStore", "ScreenStoreBulbs", "ScreenStoreSkins",
@@ -22,6 +23,127 @@ static class Scenes
 		Camera camera = go.AddComponent<Camera>();
 		camera.orthographic = true;
 		return camera;
+	}
+
+	// A new run of the game: the engine and the game's statics forgotten, the preferences file kept.
+	public static void Restart(string dataPath)
+	{
+		Player.Reset();
+		GameStatics.Reset();
+		Application.persistentDataPath = dataPath;
+	}
+
+	// The level's cameras and the finger events.
+	public static Camera TouchLevel()
+	{
+		Fingers();
+		return Cameras();
+	}
+
+	public static FingerGestures Fingers()
+	{
+		return new GameObject("FingerGestures").AddComponent<FingerGestures>();
+	}
+
+	// The menu camera and a camera target per screen, 50 units apart.
+	public static Camera Menu(params Screen[] screens)
+	{
+		Camera camera = CameraAt("MenuCamera", "Untagged", new Vector3(0f, 0f, -10f));
+		MenuCameraGUI menu = camera.gameObject.AddComponent<MenuCameraGUI>();
+		menu.camera = camera;
+		menu.transitionMaterial = new Material(Shader.Find("Transition"));
+		for (int i = 0; i < screens.Length; i++)
+		{
+			GameObject target = new GameObject(screens[i].ToString());
+			target.transform.position = new Vector3(50f * i, 0f, -10f);
+			target.AddComponent<MenuCameraTargetGUI>().menuScreen = screens[i];
+		}
+		return camera;
+	}
+
+	// A Player-tagged body moved by position (no gravity).
+	public static GameObject Walker(Vector3 position)
+	{
+		GameObject go = new GameObject("walker");
+		go.transform.position = position;
+		go.tag = "Player";
+		go.AddComponent<Rigidbody>().useGravity = false;
+		go.AddComponent<SphereCollider>().radius = 0.5f;
+		return go;
+	}
+
+	// The hero's body as the level's CheckPointManager knows it (kinematic).
+	public static GameObject Hero(Vector3 at)
+	{
+		GameObject hero = new GameObject("Mimpi");
+		hero.transform.position = at;
+		hero.tag = "Player";
+		hero.AddComponent<SphereCollider>().radius = 0.3f;
+		hero.AddComponent<Rigidbody>().isKinematic = true;
+		CheckPointManager.player = hero;
+		CheckPointManager.MimpiPosition = at;
+		return hero;
+	}
+
+	// The hero's scripts on its body: sprite animation, the given bubble, motor and Mimpi.
+	public static Mimpi Dog(GameObject body, GameObject bubble)
+	{
+		MimpiAnimationController anim = body.AddComponent<MimpiAnimationController>();
+		anim.sprite = body.AddComponent<tk2dAnimatedSprite>();
+		anim.sprite.anim = new tk2dSpriteAnimation();
+		bubble.transform.parent = body.transform;
+		anim.bubble = bubble;
+		BubbleController bc = bubble.AddComponent<BubbleController>();
+		bc.hitAnim = bubble.AddComponent<Animation>();
+		bubble.AddComponent<tk2dAnimatedSprite>().anim = anim.sprite.anim;
+		bubble.AddComponent<MeshRenderer>();
+		bc.bCollider = bubble.AddComponent<SphereCollider>();
+		MimpiMotorRigid motor = body.AddComponent<MimpiMotorRigid>();
+		motor.bubble = bc;
+		motor.particles = body.AddComponent<ParticleSystem>();
+		Mimpi mimpi = body.AddComponent<Mimpi>();
+		mimpi.bubble = bc;
+		return mimpi;
+	}
+
+	// Scene 0's persistent manager (inside Player.Build: initMenu is set before it wakes).
+	public static LvlToLoad Persistent()
+	{
+		GameObject go = new GameObject("PersistentManager");
+		go.tag = "PersistentManager";
+		LvlToLoad lvl = go.AddComponent<LvlToLoad>();
+		lvl.initMenu = false;
+		return lvl;
+	}
+
+	public static CheckPoint CheckPoint(int uid, Vector3 at)
+	{
+		GameObject go = new GameObject("checkpoint" + uid);
+		go.transform.position = at;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(2f, 4f, 2f);
+		CheckPoint cp = go.AddComponent<CheckPoint>();
+		cp.UID = uid;
+		cp.resety = new EffectBase[0];
+		return cp;
+	}
+
+	public static Animation Clips(GameObject go, params string[] names) { return Clips(go, 1f, names); }
+
+	// Legacy clips of the given length, the first the default clip, not played automatically.
+	public static Animation Clips(GameObject go, float length, params string[] names)
+	{
+		Animation anim = go.AddComponent<Animation>();
+		anim.playAutomatically = false;
+		foreach (string name in names)
+		{
+			AnimationClip clip = new AnimationClip { name = name };
+			clip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, length, 1f));
+			anim.AddClip(clip, name);
+			if (anim.clip == null) anim.clip = clip;
+		}
+		return anim;
 	}
 
 	// Keyboard input made the active scheme, as InputControlDetector would (outside Player.Build).
@@ -51,7 +173,8 @@ static class Scenes
 
 	public static string PopupText()
 	{
-		return ((PopUpManager)Object.FindObjectOfType(typeof(PopUpManager))).textMesh.text;
+		PopUpManager popup = (PopUpManager)Object.FindObjectOfType(typeof(PopUpManager));
+		return MenuCameraGUI.popupIsVisible ? popup.textMesh.text : null;
 	}
 
 	// The assets the in-game menu loads: its transition material and the screen prefabs (blank but for the given ones).
@@ -85,11 +208,37 @@ static class Scenes
 		return button;
 	}
 
-	// Finger down and up over a world point as the camera shows it.
+	public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.001f)
+	{
+		Xunit.Assert.True(Vector3.Distance(expected, actual) < tolerance, expected + " != " + actual);
+	}
+
+	// A HUD button: its collider on the HUD camera's layer (8).
+	public static T HudButton<T>(Vector3 at) where T : Component
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.transform.position = at;
+		go.layer = 8;
+		go.AddComponent<BoxCollider>();
+		return go.AddComponent<T>();
+	}
+
 	public static void Tap(Camera camera, Vector3 world, float dt = 1f / 30f)
 	{
 		Input.mousePosition = camera.WorldToScreenPoint(world);
 		Input.SetMouseButton(0, true);
+		Player.Frame(dt);
+		Input.SetMouseButton(0, false);
+		Player.Frame(dt);
+	}
+
+	// A mouse swipe by move from the middle of the screen.
+	public static void Swipe(Vector3 move, float dt = 1f / 30f)
+	{
+		Input.mousePosition = new Vector3(600f, 400f, 0f);
+		Input.SetMouseButton(0, true);
+		Player.Frame(dt);
+		Input.mousePosition += move;
 		Player.Frame(dt);
 		Input.SetMouseButton(0, false);
 		Player.Frame(dt);

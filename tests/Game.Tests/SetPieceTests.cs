@@ -6,42 +6,6 @@ public partial class SetPieceTests : GameTest
 {
 	const float dt = 1f / 30f;
 
-	// The level's cameras and the finger input.
-	static Camera Level()
-	{
-		Camera camera = Scenes.Cameras();
-		Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
-		return camera;
-	}
-
-	// The hero as the level's CheckPointManager knows it (tagged Player, a rigidbody, its collider).
-	static GameObject Hero(Vector3 at)
-	{
-		GameObject hero = Make("Mimpi", at);
-		hero.tag = "Player";
-		hero.AddComponent<SphereCollider>().radius = 0.3f;
-		hero.AddComponent<Rigidbody>().isKinematic = true;
-		CheckPointManager.player = hero;
-		CheckPointManager.MimpiPosition = at;
-		return hero;
-	}
-
-	// An Animation holding one-second clips under the given names, the first as its default clip (not played on start).
-	static Animation Anim(GameObject go, params string[] clips)
-	{
-		Animation anim = go.AddComponent<Animation>();
-		anim.playAutomatically = false;
-		foreach (string name in clips)
-		{
-			AnimationClip clip = new AnimationClip();
-			clip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, 1f, 0f));
-			anim.AddClip(clip, name);
-			if (anim.clip == null) anim.clip = clip;
-		}
-		return anim;
-	}
-
-	// A unit box collider (a trigger, with a kinematic body) and the component on it.
 	static GameObject Box(string name, Vector3 at, bool trigger = false, bool body = false)
 	{
 		GameObject go = Make(name, at);
@@ -74,7 +38,6 @@ public partial class SetPieceTests : GameTest
 
 	static void Mouse(Vector3 world) { Input.mousePosition = Camera.main.WorldToScreenPoint(world); }
 
-	// A finger pressed at from, moved to to over the frames, then lifted.
 	static void Drag(Vector3 from, Vector3 to, int steps = 15)
 	{
 		Mouse(from);
@@ -89,7 +52,6 @@ public partial class SetPieceTests : GameTest
 		Player.Frame(dt);
 	}
 
-	// A finger circling the wheel anticlockwise by the given degrees.
 	static void TurnWheel(WheelRotator wheel, float degrees)
 	{
 		Vector3 c = wheel.transform.position;
@@ -118,10 +80,10 @@ public partial class SetPieceTests : GameTest
 		Player.Build(() =>
 		{
 			Scenes.Cameras();
-			Hero(new Vector3(-1.5f, -0.7f, 0f));
+			Scenes.Hero(new Vector3(-1.5f, -0.7f, 0f));
 			GameObject court = Make("volleyball", Vector3.zero);
 			game = court.AddComponent<VolleyballGame>();
-			game.counterAnimation = Anim(court, "Totem");
+			game.counterAnimation = Scenes.Clips(court, "Totem");
 			game.onBounceEffects = new EffectBase[0];
 			game.onStartEffects = new EffectBase[0];
 			game.netTopHeight = -1f; // no net: the test's hits are not aimed
@@ -198,12 +160,12 @@ public partial class SetPieceTests : GameTest
 		Vector3 start = new Vector3(-2f, 0f, 0f), detector = new Vector3(2f, 0f, 0f);
 		Player.Build(() =>
 		{
-			Level();
+			Scenes.TouchLevel();
 			panna = Make("panna", new Vector3(3f, 2f, 0f)).AddComponent<MorskaPannaController>();
-			panna.anim = Anim(panna.gameObject, "anim_panna", "anim_panna_chnapka");
+			panna.anim = Scenes.Clips(panna.gameObject, "anim_panna", "anim_panna_chnapka");
 			Box("detector-rukavice", detector, true);
 			mitt = Mover<OvenMittenController>("rukavice", start, 4f);
-			mitt.Anim = Anim(mitt.gameObject, "chnapka-float", "chnapka-stop");
+			mitt.Anim = Scenes.Clips(mitt.gameObject, "chnapka-float", "chnapka-stop");
 			mitt.panna = panna;
 			reset = Make("reset", Vector3.zero).AddComponent<OvenMittenReset>();
 			reset.mitten = mitt;
@@ -233,7 +195,7 @@ public partial class SetPieceTests : GameTest
 			TagDetector detector = Solid<TagDetector>("detector", Vector3.zero, true);
 			detector.tags = new[] { "Krupka" };
 			head = Make("hlava", Vector3.up).AddComponent<NemocnyMimpiController>();
-			head.anim = Anim(head.gameObject, "anim_hlava", "anim_hlava_opening");
+			head.anim = Scenes.Clips(head.gameObject, "anim_hlava", "anim_hlava_opening");
 			head.krupkaDetector = detector;
 			cure = Box("krupka", new Vector3(0f, 3f, 0f), false, true);
 			cure.tag = "Krupka";
@@ -337,7 +299,7 @@ public partial class SetPieceTests : GameTest
 		GameObject r = null;
 		Player.Build(() =>
 		{
-			Level();
+			Scenes.TouchLevel();
 			filler = Solid<MultiLiquidFillerRainController>("filler", Vector3.zero, true);
 			filler.wheel = Wheel(new Vector3(3f, 0f, 0f));
 			filler.liquidFillers = new LiquidFiller[2];
@@ -387,7 +349,6 @@ public partial class SetPieceTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// An animation event that calls AnimationEventListener.OnAnimationEvent(info) at time t of a clip.
 	static void Event(Animation anim, string clip, float t, string info)
 	{
 		anim[clip].clip.AddEvent(new AnimationEvent { functionName = "OnAnimationEvent", stringParameter = info, time = t });
@@ -400,7 +361,7 @@ public partial class SetPieceTests : GameTest
 		lvl5EndPuzzleControl p = null;
 		Player.Build(() =>
 		{
-			Level();
+			Scenes.TouchLevel();
 			p = Make("puzzle", Vector3.zero).AddComponent<lvl5EndPuzzleControl>();
 			p.grateActivator = Solid<SwitchTouch>("mrizka", new Vector3(-3f, 2f, 0f));
 			p.fan = Mover<MachinePart>("vrtule", new Vector3(-3f, -2f, 0f), 5f);
@@ -409,12 +370,12 @@ public partial class SetPieceTests : GameTest
 			p.mandl.slot = Box("slot-mandl", new Vector3(3f, -1f, 0f), true).transform;
 			p.machine = Make("stroj", Vector3.zero).AddComponent<MachineManager>();
 			p.machine.parts = new[] { p.fan, p.mandl };
-			p.fanAnim = Anim(p.fan.gameObject, p.animClipWork, p.animClipStop, p.animClipFall);
+			p.fanAnim = Scenes.Clips(p.fan.gameObject, p.animClipWork, p.animClipStop, p.animClipFall);
 			p.grateAnim = p.grateActivator.gameObject.AddComponent<EffectAnimation>();
-			p.grateAnim.animationToSwitch = Anim(p.grateActivator.gameObject, "mrizka-open");
+			p.grateAnim.animationToSwitch = Scenes.Clips(p.grateActivator.gameObject, "mrizka-open");
 			p.svetla = new EffectLight[0];
 			GameObject door = Make("dvere", new Vector3(0f, 1f, 0f));
-			p.doorAnim = Anim(door, p.animClipRip, p.animClipReset);
+			p.doorAnim = Scenes.Clips(door, p.animClipRip, p.animClipReset);
 			Event(p.doorAnim, p.animClipRip, 0.5f, "DOOR_HIT_GROUND");
 			p.doorListener = door.AddComponent<AnimationEventListener>();
 			p.doorBlock = Make("zaber", new Vector3(0f, 1f, 0f)).AddComponent<EffectFall>();
@@ -510,7 +471,7 @@ public partial class SetPieceTests : GameTest
 		Player.Build(() =>
 		{
 			Scenes.Cameras();
-			hero = Hero(new Vector3(-5f, 5f, 0f));
+			hero = Scenes.Hero(new Vector3(-5f, 5f, 0f));
 			track = Track(2f);
 			cart = Cart(track);
 		});
@@ -543,14 +504,14 @@ public partial class SetPieceTests : GameTest
 		GameObject hero = null;
 		Player.Build(() =>
 		{
-			Level();
-			hero = Hero(new Vector3(-5f, 5f, 0f));
+			Scenes.TouchLevel();
+			hero = Scenes.Hero(new Vector3(-5f, 5f, 0f));
 			BezierSegmentation track = Track(2f);
 			cart = Cart(track);
 			lift = Make("plosina", Vector3.zero).AddComponent<ZvedaciPlosinaTlacitko>();
 			lift.tlacitko = Solid<SwitchCollision>("tlacitko", new Vector3(-5f, 0f, 0f));
 			lift.effectAnimation = lift.gameObject.AddComponent<EffectAnimation>();
-			lift.effectAnimation.animationToSwitch = Anim(lift.gameObject, "plosina-up");
+			lift.effectAnimation.animationToSwitch = Scenes.Clips(lift.gameObject, "plosina-up");
 			lift.acceleratorButton = Solid<SwitchTouch>("plyn", new Vector3(-3f, 3f, 0f));
 			lift.vozik = cart.platform;
 			lift.brakeTrigger = Make("brzda", Vector3.zero).AddComponent<TrackTrigger>();

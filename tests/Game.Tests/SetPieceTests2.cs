@@ -5,28 +5,6 @@ using Xunit;
 // L24-L31 (helpers in SetPieceTests.cs).
 public partial class SetPieceTests
 {
-	// The hero with its motor and Mimpi script, known to the level as CheckPointManager.mimpi (needs Scenes.Keyboard first).
-	static Mimpi LiveHero(Vector3 at)
-	{
-		GameObject hero = Hero(at);
-		MimpiAnimationController anim = hero.AddComponent<MimpiAnimationController>();
-		anim.sprite = hero.AddComponent<tk2dAnimatedSprite>();
-		anim.sprite.anim = new tk2dSpriteAnimation();
-		anim.bubble = Scenes.Child(hero, "bubble", Vector3.zero);
-		BubbleController bubble = anim.bubble.AddComponent<BubbleController>();
-		bubble.hitAnim = anim.bubble.AddComponent<Animation>();
-		anim.bubble.AddComponent<tk2dAnimatedSprite>().anim = anim.sprite.anim;
-		anim.bubble.AddComponent<MeshRenderer>();
-		bubble.bCollider = anim.bubble.AddComponent<SphereCollider>();
-		MimpiMotorRigid motor = hero.AddComponent<MimpiMotorRigid>();
-		motor.bubble = bubble;
-		motor.particles = hero.AddComponent<ParticleSystem>();
-		Mimpi mimpi = hero.AddComponent<Mimpi>();
-		mimpi.bubble = bubble;
-		return CheckPointManager.mimpi = mimpi;
-	}
-
-	// A cloud (2 x 1) whose solid collider is on its child.
 	static CloudController Cloud(Vector3 at)
 	{
 		CloudController cloud = Mover<CloudController>("mrak", at, 3f);
@@ -85,7 +63,8 @@ public partial class SetPieceTests
 		Player.Build(() =>
 		{
 			Scenes.Cameras();
-			mimpi = LiveHero(new Vector3(5f, -1f, 0f));
+			GameObject hero = Scenes.Hero(new Vector3(5f, -1f, 0f));
+			mimpi = CheckPointManager.mimpi = Scenes.Dog(hero, Scenes.Child(hero, "bubble", Vector3.zero));
 			CloudPuzzleManager clouds = Make("mraky", Vector3.zero).AddComponent<CloudPuzzleManager>();
 			clouds.mraky = new[] { Cloud(new Vector3(0f, 1f, 0f)) };
 			LavaRainBillboard rain = Make("lavovy-dest", Vector3.zero).AddComponent<LavaRainBillboard>();
@@ -119,7 +98,7 @@ public partial class SetPieceTests
 		Player.Build(() =>
 		{
 			Scenes.Cameras().gameObject.AddComponent<ObjectShaker>();
-			hero = Hero(Vector3.zero);
+			hero = Scenes.Hero(Vector3.zero);
 			stream = Make("ohen", new Vector3(0f, -2f, 0f)).AddComponent<FireStreamManager>();
 			stream.colider = Box("ohen-kolider", new Vector3(0f, -2f, 0f));
 			stream.emitor = stream.gameObject.AddComponent<ParticleSystem>();
@@ -154,7 +133,7 @@ public partial class SetPieceTests
 		GameObject hero = null;
 		Player.Build(() =>
 		{
-			hero = Hero(new Vector3(0f, 5f, 0f));
+			hero = Scenes.Hero(new Vector3(0f, 5f, 0f));
 			water = Make("voda", Vector3.zero).AddComponent<MeshFilter>();
 			water.sharedMesh = Cube();
 			surface = Solid<WaterClipByAccelerometer>("hladina", Vector3.zero, true);
@@ -204,28 +183,28 @@ public partial class SetPieceTests
 	static BossFightControler2 Boss()
 	{
 		BossFightControler2 two = null;
-		Level();
-		Hero(new Vector3(-20f, 10f, 0f));
+		Scenes.TouchLevel();
+		Scenes.Hero(new Vector3(-20f, 10f, 0f));
 		GameObject boss = Box("boss", new Vector3(3f, 0f, 0f), false, true);
 		Lvl8BossDeformer deformer = Deformer(boss);
 		two = Make("faze2", Vector3.zero).AddComponent<BossFightControler2>();
-		two.animationBoss = Anim(boss, "boss_unplugged_idle", "boss_utok_vlny", "boss_unplugged_hit", "boss_flushdown");
+		two.animationBoss = Scenes.Clips(boss, "boss_unplugged_idle", "boss_utok_vlny", "boss_unplugged_hit", "boss_flushdown");
 		two.dogDetector = Detector("pes2", new Vector3(-10f, 0f, 0f), "Player");
 		two.bossHitzone = Detector("zasah", new Vector3(10f, 10f, 0f), "Vlna");
 		two.deformer = deformer;
 		GameObject wave = Make("vlna", Vector3.zero);
-		two.waveBoss = Anim(wave, "vlna-boss");
+		two.waveBoss = Scenes.Clips(wave, "vlna-boss");
 		two.waveBossSent = wave.AddComponent<AnimationEventListener>();
-		two.waveMimpi = Anim(Make("vlna-mimpi", Vector3.zero), "vlna-mimpi");
+		two.waveMimpi = Scenes.Clips(Make("vlna-mimpi", Vector3.zero), "vlna-mimpi");
 		two.granuleSwitch = Solid<SwitchTouch>("granule", new Vector3(-3f, -3f, 0f));
-		two.granuleAnim = Anim(two.granuleSwitch.gameObject, "granule3-idle", "granule3-jumped");
-		two.granuleMove = Anim(Make("granule-pohyb", Vector3.zero), "granule3-wavePush", "granule3-transport");
+		two.granuleAnim = Scenes.Clips(two.granuleSwitch.gameObject, "granule3-idle", "granule3-jumped");
+		two.granuleMove = Scenes.Clips(Make("granule-pohyb", Vector3.zero), "granule3-wavePush", "granule3-transport");
 
 		BossFightControler3 three = two.bossPhase3 = Make("faze3", Vector3.zero).AddComponent<BossFightControler3>();
 		GameObject boss2 = Box("boss2", new Vector3(3f, 0f, 0f), false, true);
 		three.bossTransform = boss2.transform;
 		three.cameraShaker = Make("otres", Vector3.zero).AddComponent<BossDropCameraShake>();
-		three.bossAnimation = Anim(boss2, "boss_02_idle_real", "boss_02_jump", "boss_02_hit", "boss_02_death", "boss2-run", "coss2-resetor");
+		three.bossAnimation = Scenes.Clips(boss2, "boss_02_idle_real", "boss_02_jump", "boss_02_hit", "boss_02_death", "boss2-run", "coss2-resetor");
 		Event(three.bossAnimation, "boss_02_jump", 0.2f, "BOSS_JUMP_INITIATED");
 		Event(three.bossAnimation, "boss_02_jump", 0.8f, "BOSS_JUMP_IMPACT");
 		three.bossListener = boss2.AddComponent<AnimationEventListener>();
@@ -236,19 +215,18 @@ public partial class SetPieceTests
 		for (int i = 0; i < 2; i++)
 		{
 			three.acidSpawners[i] = Make("kapka" + i, new Vector3(i, 3f, 0f)).AddComponent<Lvl8BossAcidSpawner>();
-			three.acidSpawners[i].acidAnimation = Anim(three.acidSpawners[i].gameObject, "kapka_kyselina", "kyselina_kapka_kap", "acid-fall", "acid-reset");
+			three.acidSpawners[i].acidAnimation = Scenes.Clips(three.acidSpawners[i].gameObject, "kapka_kyselina", "kyselina_kapka_kap", "acid-fall", "acid-reset");
 		}
 		three.firstJumpPosition = new Vector3(1f, 0f, 0f);
 		three.enabled = false;
 		Lvl8BossShrinker shrinker = three.shrinker = Solid<Lvl8BossShrinker>("shrinker", new Vector3(-3f, 3f, 0f));
 		shrinker.telo = Make("telo", Vector3.zero);
 		shrinker.spodek = Make("spodek", Vector3.zero);
-		shrinker.spodek2 = Anim(Make("spodek2", Vector3.zero), "shrink2");
-		shrinker.spodek3 = Anim(Make("spodek3", Vector3.zero), "shrink3");
+		shrinker.spodek2 = Scenes.Clips(Make("spodek2", Vector3.zero), "shrink2");
+		shrinker.spodek3 = Scenes.Clips(Make("spodek3", Vector3.zero), "shrink3");
 		return two;
 	}
 
-	// Sends a tagged body into a trigger for a few frames.
 	static void Into(Component trigger, string tag)
 	{
 		GameObject body = Box(tag, trigger.transform.position, false, true);
@@ -324,15 +302,6 @@ public partial class SetPieceTests
 		Assert.Empty(Player.errors);
 	}
 
-	static LvlToLoad PersistentManager()
-	{
-		GameObject go = Make("PersistentManager", Vector3.zero);
-		go.tag = "PersistentManager";
-		LvlToLoad lvl = go.AddComponent<LvlToLoad>();
-		lvl.initMenu = false;
-		return lvl;
-	}
-
 	static HiddenObjects HiddenObjectsScene(out LvlToLoad lvl)
 	{
 		HiddenObjects ho = null;
@@ -341,8 +310,8 @@ public partial class SetPieceTests
 		Scenes.Keyboard();
 		Player.Build(() =>
 		{
-			Camera cam = Level();
-			l = PersistentManager();
+			Camera cam = Scenes.TouchLevel();
+			l = Scenes.Persistent();
 			ho = Make("HiddenObjects", Vector3.zero).AddComponent<HiddenObjects>();
 			ho.cam = cam;
 			ho.camHud = GameObject.FindWithTag("HudCamera").camera;
@@ -426,8 +395,8 @@ public partial class SetPieceTests
 		Player.RegisterScene("lvl1", () => Make("lvl1-root", Vector3.zero));
 		Player.Build(() =>
 		{
-			Level();
-			PersistentManager();
+			Scenes.TouchLevel();
+			Scenes.Persistent();
 			puzzle = Make("puzzle", Vector3.zero).AddComponent<ImagePuzzle>();
 			puzzle.rootObject = Make("puzzle-root", Vector3.zero);
 			puzzle.pieces = new List<GameObject>();
@@ -462,7 +431,6 @@ public partial class SetPieceTests
 		Assert.Empty(Player.errors);
 	}
 
-	// The cockpit (two shakers, its instruments), the space spawner and the crack indicators.
 	static GameObject Cockpit()
 	{
 		GameObject c = null;
@@ -578,7 +546,7 @@ public partial class SetPieceTests
 		Player.Build(() =>
 		{
 			road = Make("silnice", Vector3.zero).AddComponent<RoadLevel>();
-			road.cam = Level();
+			road.cam = Scenes.TouchLevel();
 			road.cam.orthographicSize = 60f;
 			road.lanes = new RoadLane[3];
 			for (int i = 0; i < 3; i++)

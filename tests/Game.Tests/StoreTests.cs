@@ -7,17 +7,11 @@ public class StoreTests : GameTest
 {
 	const float dt = 1f / 30f;
 
-	// A menu scene opening on the given screen (the paywall scene opens on its own), with the finger events.
 	static void Menu(Screen screen)
 	{
 		MenuCameraGUI.defaultScreen = screen;
-		GameObject holder = Make("MenuCamera", new Vector3(0f, 0f, -10f));
-		MenuCameraGUI menu = holder.AddComponent<MenuCameraGUI>();
-		menu.camera = holder.AddComponent<Camera>();
-		menu.camera.orthographic = true;
-		menu.transitionMaterial = new Material(Shader.Find("Transition"));
-		Make(screen.ToString(), new Vector3(0f, 0f, -10f)).AddComponent<MenuCameraTargetGUI>().menuScreen = screen;
-		Make("FingerGestures", Vector3.zero).AddComponent<FingerGestures>();
+		Scenes.Menu(screen);
+		Scenes.Fingers();
 	}
 
 	static T Button<T>(Screen screen, Vector3 position) where T : FunctionButtonGUI
@@ -37,15 +31,8 @@ public class StoreTests : GameTest
 		return buy;
 	}
 
-	static string PopupText()
-	{
-		PopUpManager popup = (PopUpManager)Object.FindObjectOfType(typeof(PopUpManager));
-		return MenuCameraGUI.popupIsVisible ? popup.textMesh.text : null;
-	}
-
 	static void Tap(Vector3 world) { Scenes.Tap(MenuCameraGUI.GetCamera(), world, dt); }
 
-	// The popup's middle OK button, where the menu camera shows it.
 	static void TapPopupOk() { Tap(((PopUpManager)Object.FindObjectOfType(typeof(PopUpManager))).okButtonMiddle.transform.position); }
 
 	[Fact]
@@ -115,14 +102,14 @@ public class StoreTests : GameTest
 		Player.Start("menuScene");
 		Player.Frames(3, dt);
 		Tap(buy.transform.position);
-		Assert.Equal(GlobalMessages.PURCHASE_FAILED, PopupText());
+		Assert.Equal(GlobalMessages.PURCHASE_FAILED, Scenes.PopupText());
 		Assert.Equal(0, SaveManager.GetTotalBulbs());
 
 		TapPopupOk();
 		Assert.False(MenuCameraGUI.popupIsVisible);
 		StoreBilling.paid = true;
 		Tap(buy.transform.position);
-		Assert.Equal(GlobalMessages.PURCHASE_THANKS, PopupText());
+		Assert.Equal(GlobalMessages.PURCHASE_THANKS, Scenes.PopupText());
 		Assert.Equal(10, SaveManager.GetTotalBulbs());
 		Assert.Empty(Player.errors);
 	}
@@ -142,7 +129,7 @@ public class StoreTests : GameTest
 		Player.Start("menuScene");
 		Player.Frames(3, dt);
 		Tap(pack.transform.position);
-		Assert.Equal(GlobalMessages.PURCHASE_THANKS, PopupText());
+		Assert.Equal(GlobalMessages.PURCHASE_THANKS, Scenes.PopupText());
 		Assert.True(SaveManager.HasMegaPack(1) && SaveManager.HasSkin(2) && SaveManager.HasSkin(3));
 		Assert.Equal(10, SaveManager.GetTotalBulbs());
 		TapPopupOk();
@@ -172,11 +159,11 @@ public class StoreTests : GameTest
 		Player.Frames(3, dt);
 		StoreBilling.cancel = true;
 		Tap(donate.transform.position);
-		Assert.Equal(GlobalMessages.PURCHASE_CANCELED, PopupText());
+		Assert.Equal(GlobalMessages.PURCHASE_CANCELED, Scenes.PopupText());
 		TapPopupOk();
 		StoreBilling.cancel = false;
 		Tap(donate.transform.position);
-		Assert.Equal(GlobalMessages.PURCHASE_FAILED, PopupText());
+		Assert.Equal(GlobalMessages.PURCHASE_FAILED, Scenes.PopupText());
 		TapPopupOk();
 		Tap(restore.transform.position);
 		Assert.False(MenuCameraGUI.popupIsVisible);
@@ -186,24 +173,14 @@ public class StoreTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	static LvlToLoad AfterPaywall(string level)
-	{
-		LvlToLoad lvl = null;
-		Player.Build(() =>
-		{
-			lvl = Make("PersistentManager", Vector3.zero).AddComponent<LvlToLoad>();
-			lvl.initMenu = false;
-		});
-		lvl.levelToLoadAfterPaywall = level;
-		return lvl;
-	}
-
 	// The demo wall is never locked here: SaveManager.unlockedDemo is true as written, so the paywall's unlock
 	// continues without a purchase and the level's DemoTrigger removes itself.
 	[Fact]
 	public void ThePaywallSkipContinuesUnpaidAndItsUnlockContinuesWithoutAPurchaseAsWritten()
 	{
-		LvlToLoad lvl = AfterPaywall("lvl2");
+		LvlToLoad lvl = null;
+		Player.Build(() => lvl = Scenes.Persistent());
+		lvl.levelToLoadAfterPaywall = "lvl2";
 		Vector3 unlock = new Vector3(-2f, 0f, 0f), skip = new Vector3(2f, 0f, 0f);
 		Player.RegisterScene("payWall", () =>
 		{

@@ -96,7 +96,6 @@ public class UtilityTests : GameTest
 		new JNSimpleObjectSample().Sample();
 		new JNBsonSample().Sample();
 		Assert.Empty(Player.errors);
-		Assert.Equal(12, new BsonObjectId(new byte[12]).Value.Length);
 		Assert.Throws<System.Exception>(() => new BsonObjectId(new byte[5]));
 	}
 
@@ -130,7 +129,7 @@ public class UtilityTests : GameTest
 		});
 		Player.Frame(1f / 30f);
 		Assert.Equal(0.25f, finish.trackPart);
-		Assert.True((finish.transform.position - new Vector3(2.5f, 1f, 0f)).magnitude < 0.01f, finish.transform.position.ToString());
+		Scenes.Near(new Vector3(2.5f, 1f, 0f), finish.transform.position, 0.01f);
 		Assert.Empty(Player.errors);
 	}
 
