@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
@@ -50,7 +50,7 @@ namespace UnityEngine
 		public string name { get { return stateName; } }
 		public AnimationClip clip { get { return clipValue; } }
 		public float length { get { return clipValue != null ? clipValue.length : 0f; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } }
 
 		internal WrapMode mode { get { return wrapMode != WrapMode.Default ? wrapMode : owner.wrapMode != WrapMode.Default ? owner.wrapMode : WrapMode.Once; } }
 
@@ -76,14 +76,14 @@ namespace UnityEngine
 			float from = time, len = length;
 			time += dt * speed;
 			WrapMode m = mode;
-			bool repeats = m == WrapMode.Loop || m == WrapMode.PingPong;
+			bool repeats = m == WrapMode.Loop;
 			if (clipValue != null && len > 0f && time > from)
 			{
 				int last = repeats ? Mathf.FloorToInt(time / len) : 0;
 				for (int k = repeats ? Mathf.FloorToInt(from / len) : 0; k <= last; k++)
 					foreach (AnimationEvent e in clipValue.events)
 					{
-						float at = m == WrapMode.PingPong && k % 2 != 0 ? (k + 1) * len - e.time : k * len + e.time;
+						float at = k * len + e.time;
 						if ((at > from || (from == 0f && at == 0f)) && at <= time) owner.Fire(e);
 					}
 			}

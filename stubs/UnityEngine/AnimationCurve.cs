@@ -16,34 +16,14 @@ namespace UnityEngine
 	{
 		Keyframe[] m_Keys;
 
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-		public Keyframe[] keys
+		public AnimationCurve(params Keyframe[] keys)
 		{
-			get { return (Keyframe[])m_Keys.Clone(); }
-			set
-			{
-				m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-				System.Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-			}
+			m_Keys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
+			System.Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
 		}
 
 		public int length { get { return m_Keys.Length; } }
 		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public int AddKey(Keyframe key)
-		{
-			int i = 0;
-			while (i < m_Keys.Length && m_Keys[i].time < key.time) i++;
-			if (i < m_Keys.Length && m_Keys[i].time == key.time) return -1;
-			Keyframe[] k = new Keyframe[m_Keys.Length + 1];
-			System.Array.Copy(m_Keys, k, i);
-			k[i] = key;
-			System.Array.Copy(m_Keys, i, k, i + 1, m_Keys.Length - i);
-			m_Keys = k;
-			return i;
-		}
 
 		public float Evaluate(float time)
 		{

@@ -4,8 +4,8 @@ using System;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
+	public enum AudioRolloffMode { Logarithmic, Linear }
+	public enum AudioVelocityUpdateMode { Auto }
 
 	public sealed class AudioClip : Object
 	{
@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		AudioClip() { }
 
-		public float length { get { return (float)samplesValue / frequencyValue; } }
 		public int samples { get { return samplesValue; } }
 		public int channels { get { return channelsValue; } }
 		public int frequency { get { return frequencyValue; } }
@@ -35,12 +34,6 @@ namespace UnityEngine
 		{
 			int start = offsetSamples * channelsValue;
 			if (start >= 0 && start < this.data.Length) Array.Copy(this.data, start, data, 0, Math.Min(data.Length, this.data.Length - start));
-			return true;
-		}
-		public bool SetData(float[] data, int offsetSamples)
-		{
-			int start = offsetSamples * channelsValue;
-			if (start >= 0 && start < this.data.Length) Array.Copy(data, 0, this.data, start, Math.Min(data.Length, this.data.Length - start));
 			return true;
 		}
 	}
@@ -113,5 +106,4 @@ namespace UnityEngine
 	}
 
 	public partial class Component { public AudioSource audio { get { return GetComponent<AudioSource>(); } } }
-	public sealed partial class GameObject { public AudioSource audio { get { return GetComponent<AudioSource>(); } } }
 }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Camera: real projection maths (perspective and orthographic) for the point conversions; Render draws nothing.
 namespace UnityEngine
 {
-	public enum TransparencySortMode { Default, Perspective, Orthographic }
+	public enum TransparencySortMode { Default, Orthographic }
 
 	public class Camera : Behaviour
 	{
@@ -13,16 +13,15 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public RenderTexture targetTexture;
 		public TransparencySortMode transparencySortMode;
-		float aspectValue = -1f;
 
 		// Unity 4 names.
-		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
-		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
-		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public float fov { get { return fieldOfView; } }
+		public float near { get { return nearClipPlane; } }
+		public bool isOrthoGraphic { get { return orthographic; } }
 
 		float pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		float pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-		public float aspect { get { return aspectValue > 0f ? aspectValue : pixelWidth / pixelHeight; } set { aspectValue = value; } }
+		public float aspect { get { return pixelWidth / pixelHeight; } }
 
 		public Matrix4x4 projectionMatrix
 		{

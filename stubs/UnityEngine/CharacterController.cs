@@ -11,33 +11,23 @@ namespace UnityEngine
 		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2f;
-		[NonSerialized] bool grounded;
-
-		public bool isGrounded { get { return grounded; } }
 		internal override Bounds localBox { get { return new Bounds(center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f)); } }
 
 		// Moves at once; sends OnControllerColliderHit for each collider it is pushed out of.
-		public CollisionFlags Move(Vector3 motion)
-		{
-			CollisionFlags flags = Physics.MoveController(this, motion);
-			grounded = (flags & CollisionFlags.Below) != 0;
-			return flags;
-		}
+		public CollisionFlags Move(Vector3 motion) { return Physics.MoveController(this, motion); }
 	}
 
 	public class ControllerColliderHit
 	{
-		internal ControllerColliderHit(Collider collider, Vector3 point, Vector3 normal, Vector3 moveDirection)
+		internal ControllerColliderHit(Collider collider, Vector3 normal, Vector3 moveDirection)
 		{
 			this.collider = collider;
-			this.point = point;
 			this.normal = normal;
 			this.moveDirection = moveDirection;
 		}
 
 		public Collider collider { get; private set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Vector3 point { get; private set; }
 		public Vector3 normal { get; private set; }
 		public Vector3 moveDirection { get; private set; }
 	}

@@ -8,20 +8,7 @@ namespace UnityEngine
 		public bool isTrigger;
 
 		public Rigidbody attachedRigidbody { get { return Up<Rigidbody>(); } }
-		// The world box: the local box through localToWorldMatrix, the box around its 8 corners.
-		public virtual Bounds bounds
-		{
-			get
-			{
-				Bounds l = localBox;
-				Matrix4x4 m = transform.localToWorldMatrix;
-				Vector3 e = l.extents;
-				Vector3 w = new Vector3(Math.Abs(m.m00) * e.x + Math.Abs(m.m01) * e.y + Math.Abs(m.m02) * e.z,
-					Math.Abs(m.m10) * e.x + Math.Abs(m.m11) * e.y + Math.Abs(m.m12) * e.z,
-					Math.Abs(m.m20) * e.x + Math.Abs(m.m21) * e.y + Math.Abs(m.m22) * e.z);
-				return new Bounds(m.MultiplyPoint3x4(l.center), w * 2f);
-			}
-		}
+		public virtual Bounds bounds { get { return localBox.Transformed(transform.localToWorldMatrix); } }
 		internal abstract Bounds localBox { get; }
 		internal bool empty { get { return localBox.size == Vector3.zero; } }
 
@@ -102,8 +89,6 @@ namespace UnityEngine
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
 		public float distance { get { return m_Distance; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 	}
 
 	public partial class Component { public Collider collider { get { return GetComponent<Collider>(); } } }

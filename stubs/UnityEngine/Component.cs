@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Component and Behaviour, with the message life cycle (Awake, OnEnable, Start, OnDisable, OnDestroy).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -15,10 +14,7 @@ namespace UnityEngine
 		public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
 		public bool CompareTag(string tag) { return gameObjectValue.tag == tag; }
 
-		public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return gameObjectValue.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return gameObjectValue.GetComponents(type); }
-		public T[] GetComponents<T>() where T : Component { return gameObjectValue.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObjectValue.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObjectValue.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }

@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Sphere }
 
 	public sealed partial class GameObject : Object
 	{
@@ -20,10 +20,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
@@ -114,7 +110,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
-		public Component GetComponent(string type) { return GetComponent(FindType(type)); }
 		public Component[] GetComponents(Type type)
 		{
 			List<Component> list = new List<Component>();
@@ -164,9 +159,9 @@ namespace UnityEngine
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			GameObject go = new GameObject(type.ToString());
-			go.AddComponent("MeshFilter");
-			go.AddComponent("MeshRenderer");
-			go.AddComponent(type == PrimitiveType.Sphere ? "SphereCollider" : "BoxCollider");
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+			go.AddComponent<SphereCollider>();
 			return go;
 		}
 

@@ -3,14 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { Escape = 27, UpArrow = 273, DownArrow = 274 }
+	public enum TouchPhase { Began, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
@@ -24,7 +23,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static string[] joystickNames = new string[0];
 		public static Touch[] touches { get { return touchList.ToArray(); } }
-		public static int touchCount { get { return touchList.Count; } }
 
 		// Setters of the stand-in, for the host and the tests.
 		public static void SetKey(KeyCode key, bool down) { Set("key:" + key, down); }
@@ -35,15 +33,12 @@ namespace UnityEngine
 		static void Set(string id, bool down) { if (down) held.Add(id); else held.Remove(id); }
 
 		static bool Down(string id) { return held.Contains(id) && !heldBefore.Contains(id); }
-		public static bool GetKey(KeyCode key) { return held.Contains("key:" + key); }
 		public static bool GetKeyDown(KeyCode key) { return Down("key:" + key); }
 		public static bool GetButton(string name) { return held.Contains("button:" + name); }
 		public static bool GetButtonDown(string name) { return Down("button:" + name); }
 		public static bool GetMouseButton(int button) { return held.Contains("mouse:" + button); }
 		public static bool GetMouseButtonDown(int button) { return Down("mouse:" + button); }
-		public static bool GetMouseButtonUp(int button) { return !held.Contains("mouse:" + button) && heldBefore.Contains("mouse:" + button); }
 		public static float GetAxisRaw(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-		public static float GetAxis(string name) { return GetAxisRaw(name); }
 		public static string[] GetJoystickNames() { return joystickNames; }
 		public static bool anyKeyDown
 		{

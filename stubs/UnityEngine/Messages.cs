@@ -42,7 +42,5 @@ namespace UnityEngine
 			try { return m.Invoke(target, args); }
 			catch (TargetInvocationException e) { Player.ReportException(e.InnerException, target); return null; }
 		}
-
-		internal static bool Has(Type type, string name) { return Find(type, name, 0) != null || Find(type, name, 1) != null; }
 	}
 }

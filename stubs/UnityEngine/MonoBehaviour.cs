@@ -71,7 +71,6 @@ namespace UnityEngine
 		{
 			Player.invokes.Add(new Player.PendingInvoke { target = this, method = methodName, at = Time.time + time });
 		}
-		public void CancelInvoke() { Player.invokes.RemoveAll(i => i.target == this); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -92,7 +91,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in Player.coroutines) if (c.owner == this && c.methodName == methodName) c.finished = true;
 		}
-		public void StopAllCoroutines() { StopAll(); }
 		internal override void StopAll()
 		{
 			foreach (Coroutine c in Player.coroutines) if (c.owner == this) c.finished = true;

@@ -118,5 +118,4 @@ namespace UnityEngine
 	}
 
 	public partial class Component { public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } } }
-	public sealed partial class GameObject { public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } } }
 }

@@ -293,7 +293,7 @@ namespace UnityEngine
 				me.b.center += n * depth;
 				offset += n * depth;
 				flags |= axis != 1 ? CollisionFlags.Sides : sign > 0f ? CollisionFlags.Below : CollisionFlags.Above;
-				hits.Add(new ControllerColliderHit(c, Point(me.b, o.b, axis, sign), n, motion.normalized));
+				hits.Add(new ControllerColliderHit(c, n, motion.normalized));
 			}
 			cc.transform.position += offset;
 			foreach (ControllerColliderHit h in hits) if (cc) cc.gameObject.SendToScripts("OnControllerColliderHit", h);
@@ -305,8 +305,7 @@ namespace UnityEngine
 	{
 		int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+		public int value { get { return m_Mask; } }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
 		/// Layer names by index: Unity's built-in ones; a host may name the others.
@@ -354,7 +353,6 @@ namespace UnityEngine
 		public Collider collider { get; private set; }
 		public Rigidbody rigidbody { get; private set; }
 		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-		public Transform transform { get { return gameObject.transform; } }
 		public ContactPoint[] contacts { get; private set; }
 		public Vector3 relativeVelocity { get; private set; }
 	}

@@ -31,7 +31,6 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 		public static int SceneIndex(string name) { return scenes.FindIndex(s => s.Key == name); }
-		public static int sceneCount { get { return scenes.Count; } }
 
 		/// Loads the scene at once (index 0 = the first scene).
 		public static void Start(int index = 0) { LoadNow(index, false); }
@@ -226,7 +225,7 @@ namespace UnityEngine
 			Input.Reset();
 			PlayerPrefs.Reset();
 			Resources.Reset();
-			Random.seed = 0;
+			Random.Reset();
 			if (Resetting != null) Resetting();
 		}
 	}

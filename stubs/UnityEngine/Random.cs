@@ -1,16 +1,11 @@
-// Stand-in for UnityEngine.Random: deterministic, reset by setting seed.
+// Stand-in for UnityEngine.Random: deterministic, restarted by Player.Reset.
 namespace UnityEngine
 {
 	public static class Random
 	{
-		static int s_Seed;
 		static System.Random rng = new System.Random(0);
 
-		public static int seed
-		{
-			get { return s_Seed; }
-			set { s_Seed = value; rng = new System.Random(value); }
-		}
+		internal static void Reset() { rng = new System.Random(0); }
 
 		// 0..1, both ends included.
 		public static float value { get { return (float)(rng.Next() / (double)(int.MaxValue - 1)); } }

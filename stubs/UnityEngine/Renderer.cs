@@ -44,8 +44,6 @@ namespace UnityEngine
 			return shared[i];
 		}
 
-		public bool isVisible { get { return visible; } }
-
 		// World box of the MeshFilter's mesh bounds, else a unit box at the position.
 		public Bounds bounds
 		{
@@ -53,15 +51,7 @@ namespace UnityEngine
 			{
 				MeshFilter f = GetComponent<MeshFilter>();
 				Mesh mesh = f != null ? f.sharedMesh : null;
-				if (mesh == null) return new Bounds(transform.position, Vector3.one);
-				Matrix4x4 w = transform.localToWorldMatrix;
-				Bounds b = mesh.bounds;
-				Vector3 e = b.extents;
-				Vector3 size = new Vector3(
-					Mathf.Abs(w.m00) * e.x + Mathf.Abs(w.m01) * e.y + Mathf.Abs(w.m02) * e.z,
-					Mathf.Abs(w.m10) * e.x + Mathf.Abs(w.m11) * e.y + Mathf.Abs(w.m12) * e.z,
-					Mathf.Abs(w.m20) * e.x + Mathf.Abs(w.m21) * e.y + Mathf.Abs(w.m22) * e.z) * 2f;
-				return new Bounds(w.MultiplyPoint3x4(b.center), size);
+				return mesh == null ? new Bounds(transform.position, Vector3.one) : mesh.bounds.Transformed(transform.localToWorldMatrix);
 			}
 		}
 

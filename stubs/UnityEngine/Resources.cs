@@ -9,7 +9,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 
 	public static class Resources
@@ -32,7 +31,7 @@ namespace UnityEngine
 			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
 			if (file == null) return null;
 			byte[] bytes = File.ReadAllBytes(file);
-			found = (Object)Texture2D.FromImage(bytes) ?? new TextAsset { text = System.Text.Encoding.UTF8.GetString(bytes), bytes = bytes };
+			found = (Object)Texture2D.FromImage(bytes) ?? new TextAsset { text = System.Text.Encoding.UTF8.GetString(bytes) };
 			found.name = Path.GetFileName(path);
 			return loaded[path] = found;
 		}

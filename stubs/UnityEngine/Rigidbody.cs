@@ -8,7 +8,7 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64
+		None = 0, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32
 	}
 
 	public class Rigidbody : Component
@@ -29,7 +29,7 @@ namespace UnityEngine
 		public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; sleeping = false; } }
 		public Vector3 angularVelocity { get { return angularValue; } set { angularValue = value; sleeping = false; } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Quaternion rotation { get { return transform.rotation; } }
 
 		// Applied at the next fixed step.
 		public void MovePosition(Vector3 position) { movePosition = position; }

@@ -1,13 +1,11 @@
-// Stand-in for UnityEngine.Texture, Texture2D (a real pixel buffer) and RenderTexture (sizes and created state; nothing is rendered).
-using System;
-
+// Stand-in for UnityEngine.Texture, Texture2D (its size and the pixels set) and RenderTexture (sizes and created state; nothing is rendered).
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Bilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGBA32 = 4 }
 	public enum RenderTextureFormat { Default = 7 }
-	public enum RenderTextureReadWrite { Default, Linear, sRGB }
+	public enum RenderTextureReadWrite { Default, sRGB }
 
 	public class Texture : Object
 	{
@@ -20,23 +18,12 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color[] buffer;
+		Color[] pixels;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { widthValue = width; heightValue = height; }
 
-		Color[] pixels { get { return buffer ?? (buffer = new Color[width * height]); } }
-		// Coordinates outside the texture repeat or clamp by the wrap mode, as Unity does.
-		int Index(int x, int y)
-		{
-			if (wrapMode == TextureWrapMode.Clamp) { x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1); }
-			else { x = ((x % width) + width) % width; y = ((y % height) + height) % height; }
-			return y * width + x;
-		}
-		public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
-		public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, pixels.Length); }
+		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
 		public void Apply() { }
 
 		// A PNG or JPEG file's image of its size (pixels are not decoded), else null.

@@ -22,7 +22,7 @@ public class BaseSpline
 
 	public BaseSpline(BezierSplineComponent owner) { this.owner = owner; }
 
-	public SplineWrapMode WrapMode { get { return owner.wrapMode; } set { owner.wrapMode = value; } }
+	public SplineWrapMode WrapMode { get { return owner.wrapMode; } }
 
 	int SegmentCount { get { return Mathf.Max(0, (owner.points.Count - 1) / 3); } }
 

@@ -16,9 +16,9 @@ public interface ISpline
 
 public class Spline
 {
-	public enum OutlineType { None, Loop, Free }
-	public enum CornerType { Default, Beak }
-	public enum FillType { None, Solid, Gradient }
+	public enum OutlineType { None }
+	public enum CornerType { Default }
+	public enum FillType { Solid }
 
 	/// Adds a RageSpline to the object.
 	public static ISpline Add(GameObject go) { return go.AddComponent<RageSpline>(); }

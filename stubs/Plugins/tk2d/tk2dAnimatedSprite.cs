@@ -37,11 +37,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 		int frame = (int)clipTime, count = playing.frames.Length;
 		if (playing.wrapMode == tk2dSpriteAnimationClip.WrapMode.Loop)
 			ShowFrame(frame % Mathf.Max(1, count));
-		else if (playing.wrapMode == tk2dSpriteAnimationClip.WrapMode.PingPong) {
-			int period = Mathf.Max(1, 2 * count - 2);
-			frame %= period;
-			ShowFrame(frame < count ? frame : period - frame);
-		}
 		else if (frame < count)
 			ShowFrame(frame);
 		else {
@@ -73,7 +68,7 @@ public class tk2dSpriteAnimation : UnityEngine.Object
 [Serializable]
 public class tk2dSpriteAnimationClip
 {
-	public enum WrapMode { Loop, Once, PingPong }
+	public enum WrapMode { Loop, Once }
 
 	public string name;
 	public float fps = 30f;
