@@ -207,7 +207,7 @@ namespace UnityEngine
 			}
 		}
 
-		// An event calls its function on every script of the object, with the parameter its signature takes.
+		// An event calls its function on every script of the object, with the parameter its signature takes (an enum from intParameter).
 		internal void Fire(AnimationEvent e)
 		{
 			foreach (Component c in gameObject.components.ToArray())
@@ -217,7 +217,8 @@ namespace UnityEngine
 				if (m == null) { c.Send(e.functionName); continue; }
 				Type p = m.GetParameters()[0].ParameterType;
 				c.Send(e.functionName, p == typeof(string) ? e.stringParameter : p == typeof(float) ? e.floatParameter
-					: p == typeof(int) ? e.intParameter : p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter);
+					: p == typeof(int) ? e.intParameter : p.IsEnum ? Enum.ToObject(p, e.intParameter)
+					: p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter);
 			}
 		}
 	}

@@ -38,6 +38,7 @@ namespace UnityEngine
 		public static bool GetButtonDown(string name) { return Down("button:" + name); }
 		public static bool GetMouseButton(int button) { return held.Contains("mouse:" + button); }
 		public static bool GetMouseButtonDown(int button) { return Down("mouse:" + button); }
+		internal static bool MouseButtonUp(int button) { return heldBefore.Contains("mouse:" + button) && !held.Contains("mouse:" + button); }
 		public static float GetAxisRaw(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 		public static string[] GetJoystickNames() { return joystickNames; }
 		public static bool anyKeyDown

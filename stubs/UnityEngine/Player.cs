@@ -99,7 +99,11 @@ namespace UnityEngine
 		{
 			object[] none = new object[0];
 			foreach (Component c in components.ToArray())
-				if (c.enabledNow && c.started && !c.destroyed && c is MonoBehaviour) Messages.Send(c, message, none);
+				if (c.enabledNow && c.started && !c.destroyed && c is MonoBehaviour)
+				{
+					if (message == "OnGUI") GUILayout.Begin(c);
+					Messages.Send(c, message, none);
+				}
 		}
 
 		/// Sends a message with arguments to every live, enabled script (OnLevelWasLoaded, OnApplicationPause...).
@@ -223,6 +227,7 @@ namespace UnityEngine
 			Application.Reset();
 			Time.Reset();
 			Input.Reset();
+			GUILayout.Reset();
 			PlayerPrefs.Reset();
 			Resources.Reset();
 			Random.Reset();

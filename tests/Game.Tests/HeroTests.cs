@@ -458,7 +458,8 @@ public class HeroTests : GameTest
 		Mimpi mimpi = Level(() =>
 		{
 			cut = Make("cutscene", Vector3.zero).AddComponent<EffectCharacterAnimatorNew>();
-			cut.animationToPlay = Clip(1f, new AnimationEvent { functionName = "enableRotation", time = 0.5f });
+			cut.animationToPlay = Clip(1f, new AnimationEvent { functionName = "enableRotation", time = 0.5f },
+				new AnimationEvent { functionName = "characterActivity", intParameter = (int)MimpiAnimationController.activity.piss, time = 0.5f });
 			cut.animationAnchor = Make("anchor", new Vector3(4f, 2f, 0f));
 			cut.activity = MimpiAnimationController.activity.bark;
 			cut.dir = MimpiAnimationController.dirs.left;
@@ -474,7 +475,9 @@ public class HeroTests : GameTest
 		Assert.Equal("bark_standing", mimpi.animControl.curAnim);
 		Assert.Equal(MimpiAnimationController.dirs.left, mimpi.animControl.dir);
 
-		Player.Frames(60, dt);
+		Player.Frames(30, dt);
+		Assert.Equal("piss", mimpi.animControl.curAnim);
+		Player.Frames(30, dt);
 		Assert.False(mimpi.motor.rotuj);
 		Assert.Equal(1, finished);
 		Assert.Null(mimpi.transform.parent);

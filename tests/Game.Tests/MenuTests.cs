@@ -138,6 +138,21 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void DebugMenuOpensWithAClickAndItsButtonUnlocksEveryCheckpoint()
+	{
+		StartMenu.ShowDebugMenu = true;
+		Level();
+		InGameMenuGUI.ShowInGameMenu(false);
+		Player.Frame(dt);
+		LevelMenu menu = (LevelMenu)Object.FindObjectOfType(typeof(LevelMenu));
+		Scenes.Click(UnityEngine.Screen.width - 40f, UnityEngine.Screen.height - 40f);
+		Assert.True(menu.showSettings);
+		Scenes.Click(640f, 96f + 230.4f + 86.4f + 14f); // "Unlock all checkpoints": under four buttons and two rows
+		Assert.Equal(GameData.data.checkPointManager.GetItems().Select(c => c.UID), SaveManager.GetCurrentSlot().checkpoints);
+		Assert.Empty(Player.errors);
+	}
+
+	[Fact]
 	public void PauseMenuIsRefusedInCinematicsAndTransitionsAndCloseRestoresTheGame()
 	{
 		Level();

@@ -261,6 +261,8 @@ public partial class PuzzleTests
 			granule.animClip1 = "fall";
 			granule.animClip2 = "slide1";
 			granule.animClip3 = "slide2";
+			granule.anim["fall"].clip.AddEvent(new AnimationEvent { functionName = "setState", intParameter = (int)GranuleControl.State.fallDone, time = 1f });
+			granule.anim["slide1"].clip.AddEvent(new AnimationEvent { functionName = "setState", intParameter = (int)GranuleControl.State.slide1Done, time = 1f });
 			granule.glue = Box(go, "top", new Vector3(0f, 0.6f, 0f), new Vector3(2f, 0.2f, 1f), true).gameObject.AddComponent<PlatformGlue>();
 			dog = Scenes.Hero(new Vector3(-4f, 3f, 0f)).rigidbody;
 		});
@@ -268,14 +270,16 @@ public partial class PuzzleTests
 		Tap(granule.transform.position);
 		Assert.Equal(GranuleControl.State.fall, granule.state);
 		Assert.True(granule.anim["fall"].enabled);
-		granule.setState(GranuleControl.State.fallDone); // the fall clip's event
+		Player.Frames(35, dt);
+		Assert.Equal(GranuleControl.State.fallDone, granule.state); // the fall clip's end event
 
 		dog.isKinematic = false;
 		dog.position = new Vector3(0f, 2f, 0f);
 		Player.Frames(30, dt);
 		Assert.Equal(GranuleControl.State.slide1, granule.state);
 		Assert.True(granule.anim["slide1"].enabled);
-		granule.setState(GranuleControl.State.slide1Done);
+		Player.Frames(20, dt);
+		Assert.Equal(GranuleControl.State.slide1Done, granule.state);
 		dog.position = new Vector3(0f, 2f, 0f);
 		Player.Frames(30, dt);
 		Assert.Equal(GranuleControl.State.slide2, granule.state);

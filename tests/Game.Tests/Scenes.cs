@@ -232,6 +232,16 @@ static class Scenes
 		Player.Frame(dt);
 	}
 
+	// A left click on an OnGUI button at a point of the GUI (y from the top of the screen).
+	public static void Click(float x, float y, float dt = 1f / 30f)
+	{
+		Input.mousePosition = new Vector3(x, UnityEngine.Screen.height - y, 0f);
+		Input.SetMouseButton(0, true);
+		Player.Frame(dt);
+		Input.SetMouseButton(0, false);
+		Player.Frame(dt);
+	}
+
 	// A mouse swipe by move from the middle of the screen.
 	public static void Swipe(Vector3 move, float dt = 1f / 30f)
 	{

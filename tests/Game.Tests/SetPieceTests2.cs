@@ -592,8 +592,7 @@ public partial class SetPieceTests
 		Assert.Same(road.lanes[1], player.lane);
 
 		Player.RegisterScene("sanitka", () => { });
-		typeof(RoadLevel).GetMethod("restart", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(road, null);
-		Player.Frame(dt);
+		Scenes.Click(Screen.width - 60f, 40f); // the RESTART button
 		Assert.Equal("sanitka", Application.loadedLevelName);
 		Assert.Empty(Player.errors);
 	}
