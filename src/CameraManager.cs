@@ -1,9 +1,9 @@
 /*
  * The level's cameras: GetCamera finds the main camera (tagged MainCamera) and the HUD camera
  * (tagged HudCamera) on first use and keeps them, so it works from any Awake and while the pause
- * menu has them disabled. raycast tries the HUD camera, then the main one. IsInFrustum tests
- * against the main camera's frustum planes, taken once a frame. The shake values the shakers add
- * up move and roll the main camera and die away each frame.
+ * menu has them disabled. raycast tries the HUD camera (its layers, then the colliders it carries),
+ * then the main one. IsInFrustum tests against the main camera's frustum planes, taken once a
+ * frame. The shake values the shakers add up move and roll the main camera and die away each frame.
  */
 using UnityEngine;
 
@@ -73,7 +73,14 @@ public class CameraManager : MonoBehaviour {
 		hit = new RaycastHit();
 		if(camera == null || !camera.enabled || !camera.gameObject.activeInHierarchy)
 			return false;
-		return Physics.Raycast(camera.ScreenPointToRay(coords), out hit, Mathf.Infinity, camera.cullingMask);
+		Ray ray = camera.ScreenPointToRay(coords);
+		if(Physics.Raycast(ray, out hit, Mathf.Infinity, camera.cullingMask))
+			return true;
+		// Colliders that the camera carries (the leash's touch sphere) are touchable whatever their layer.
+		foreach(Collider c in camera.GetComponentsInChildren<Collider>())
+			if(c.Raycast(ray, out hit, Mathf.Infinity))
+				return true;
+		return false;
 	}
 
 	// The main camera's frustum planes for this frame (null without a main camera).

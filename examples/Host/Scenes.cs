@@ -74,6 +74,7 @@ namespace Host
 			go.AddComponent<InputControl>();
 			go.AddComponent<DpadInput>();
 			go.AddComponent<KeyboardInput>();
+			go.AddComponent<ShieldPadInput>();
 			go.AddComponent<FingerGestures>();
 			return go;
 		}

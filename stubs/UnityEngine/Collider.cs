@@ -51,15 +51,15 @@ namespace UnityEngine
 		float worldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * (worldRadius * 2f)); } }
 
-		// The true sphere; a ray that starts inside hits nothing, as in Unity.
+		// The true sphere; a ray that starts inside hits nothing, as in Unity, and one that starts on its surface hits it there.
 		internal override bool Hit(Ray ray, out float distance, out Vector3 normal)
 		{
 			Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
 			float r = worldRadius, b = Vector3.Dot(oc, ray.direction), q = Vector3.Dot(oc, oc) - r * r, disc = b * b - q;
 			distance = 0f;
 			normal = Vector3.zero;
-			if (q <= 0f || b > 0f || disc < 0f) return false;
-			distance = -b - (float)Math.Sqrt(disc);
+			if (q < -1e-4f * r * r || b > 0f || disc < 0f) return false;
+			distance = Math.Max(0f, -b - (float)Math.Sqrt(disc));
 			normal = (ray.GetPoint(distance) - c) / r;
 			return true;
 		}

@@ -13,18 +13,6 @@ public class InputTests : GameTest
 		return new GameObject(typeof(T).Name).AddComponent<T>();
 	}
 
-	// A pad whose plug-in reports a cursor stick and button (the shipped GamePadInput has none wired).
-	class CursorPad : AbstractInput
-	{
-		public Vector2 stick;
-		public bool button;
-		void Awake() { controlType = InputControl.ControlType.MOUSECURSOR; InputControl.inputControllers.Add(this); }
-		public override bool supportsVirtualCursor() { return true; }
-		public override float getCursorHorizontal() { return stick.x; }
-		public override float getCursorVertical() { return stick.y; }
-		public override bool GetCursorButtonDown() { return button; }
-	}
-
 	static Camera Menu()
 	{
 		Scenes.Fingers();
@@ -110,37 +98,69 @@ public class InputTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	[Fact]
-	public void TheVirtualCursorMovesWithThePadStickAndFakesATap()
+	// A plugged pad, as the persistent manager holds the schemes: chosen at start and saved.
+	static ShieldPadInput PluggedPad()
 	{
-		VirtualCursor cursor = null;
-		Camera camera = null;
+		Input.joystickNames = new[] { "pad" };
+		GameObject manager = Make("PersistentManager", Vector3.zero);
+		manager.AddComponent<InputControl>();
+		manager.AddComponent<DpadInput>();
+		manager.AddComponent<KeyboardInput>();
+		return manager.AddComponent<ShieldPadInput>();
+	}
+
+	[Fact]
+	public void APluggedPadIsTheSchemeAtStartAndItsStickWalksTheHero()
+	{
+		ShieldPadInput pad = null;
+		GameObject hero = null;
 		Player.Build(() =>
 		{
-			camera = Menu();
+			Scenes.TouchLevel();
+			pad = PluggedPad();
+			Make("floor", Vector3.zero).AddComponent<BoxCollider>().size = new Vector3(30f, 1f, 1f);
+			hero = HeroTests.Hero(new Vector3(0f, 1f, 0f)).gameObject;
+		});
+		Player.Frame(dt);
+		Assert.Same(pad, InputControl.activeController);
+		Assert.Equal("SHIELD_PAD", SaveManager.GetCurrentSlot().settings.controller);
+		Input.SetAxis("Horizontal", 1f);
+		Player.Frames(30, dt);
+		Assert.True(hero.transform.position.x > 1f, hero.transform.position.ToString());
+		Assert.Empty(Player.errors);
+	}
+
+	[Fact]
+	public void ThePadsRightStickMovesTheVirtualCursorAndItsButtonTapsAMenuButton()
+	{
+		VirtualCursor cursor = null;
+		ChangeScreenButtonGUI settings = null;
+		Player.Build(() =>
+		{
+			Scenes.Fingers();
+			Camera camera = Scenes.Menu(Screen.START, Screen.SETTINGS);
+			settings = Scenes.Button<ChangeScreenButtonGUI>(null, new Vector3(1f, -1f, 0f));
+			settings.CullingScreen = Screen.START;
+			settings.menuScreen = Screen.SETTINGS;
 			cursor = Make("cursor", Vector3.zero).AddComponent<VirtualCursor>();
 			cursor.hudCam = camera;
 			cursor.transform.parent = camera.transform;
+			PluggedPad();
 		});
-		CursorPad pad = Scheme<CursorPad>();
-		InputControl.SetInputController(InputControl.ControlType.MOUSECURSOR);
-		List<Vector2> taps = new List<Vector2>();
-		FingerGestures.OnFingerTap += (f, p) => taps.Add(p);
-		Player.Frames(5, dt);
-		Vector3 start = cursor.transform.position;
-		pad.stick = new Vector2(1f, 1f);
+		Player.Frames(20, dt);
+		Input.SetAxis("Horizontal2", 1f);
+		Input.SetAxis("Vertical2", 1f);
 		Player.Frames(6, dt);
-		pad.stick = Vector2.zero;
+		Input.SetAxis("Horizontal2", 0f);
+		Input.SetAxis("Vertical2", 0f);
 		Player.Frame(dt);
-		Vector3 moved = cursor.transform.position - start;
-		Assert.True(moved.x > 0.5f && moved.y < -0.5f, moved.ToString());
+		Scenes.Near(new Vector3(1f, -1f), new Vector3(cursor.transform.position.x, cursor.transform.position.y), 0.2f);
 
-		pad.button = true;
+		Input.SetButton("R1", true);
 		Player.Frame(dt);
-		pad.button = false;
-		Player.Frame(dt);
-		Assert.Single(taps);
-		Assert.Equal((Vector2)camera.WorldToScreenPoint(cursor.transform.position), taps[0]);
+		Input.SetButton("R1", false);
+		Player.Frames(40, dt);
+		Assert.Equal(Screen.SETTINGS, MenuCameraGUI.currentScreen);
 		Assert.Empty(Player.errors);
 	}
 
@@ -224,7 +244,7 @@ public class InputTests : GameTest
 		{
 			main = Scenes.TouchLevel();
 			InGameMenuGUI.Init();
-			CameraManager.GetCamera(CameraManager.CameraType.hud).nearClipPlane = 1f;
+			CameraManager.GetCamera(CameraManager.CameraType.hud).transform.position = new Vector3(0f, -100f, -10f);
 			Make("floor", Vector3.zero).AddComponent<BoxCollider>().size = new Vector3(30f, 1f, 1f);
 			dog = HeroTests.Hero(new Vector3(0f, 1f, 0f)).gameObject;
 			leash = Make("leash", Vector3.zero).AddComponent<LeashControl>();
