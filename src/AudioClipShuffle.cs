@@ -36,7 +36,8 @@ public class AudioClipShuffle
         if (audioClips.Length == 1) return audioClips[0];
         // A currentIndex of 0 starts a new round. With three clips, the calls return [0], then
         // [1], then [2]; the third call resets the index to 0 and stores [2] as lastAudioClip. If
-        // the next shuffle puts that clip at [0], the round opens at [1] instead.
+        // the next shuffle puts that clip at [0], the round opens at [1] instead (with two clips,
+        // that is the whole round).
         if (currentIndex <= 0)
         {
             Shuffle(audioClips);
@@ -47,7 +48,9 @@ public class AudioClipShuffle
             }
             if (lastAudioClip == audioClips[0]) // Prevent repeat same audio clip again.
             {
-                return audioClips[currentIndex++];
+                lastAudioClip = audioClips[currentIndex++];
+                if (currentIndex >= audioClips.Length) currentIndex = 0; // Two clips: this round is over.
+                return lastAudioClip;
             }
             return audioClips[0];
         }

@@ -1,8 +1,9 @@
 /*
  * Loads and unloads one section of the level around the player. Awake builds a child trigger box
  * sized from triggerRadius, and that trigger calls back here. LoadChunk is a coroutine that adds
- * the scene named by sceneName; LoadChunk2 instead instantiates the prefab as a child. isLoaded
- * checks only loadedChunk, which LoadChunk2 and setLoadedChunk fill and UnloadChunk destroys.
+ * the scene named by sceneName (once at a time) and holds its LevelChunkPrefab root; LoadChunk2
+ * instead instantiates the prefab as a child. isLoaded checks only loadedChunk, which LoadChunk2
+ * and setLoadedChunk fill and UnloadChunk destroys.
  */
 using UnityEngine;
 using System.Collections;
@@ -60,10 +61,21 @@ public class LevelChunk : MonoBehaviour {
 	
 	
 	public IEnumerator LoadChunk(){
-		if(!isLoaded()){
+		if(!isLoaded() && loadStatus==null){
 			Debug.Log("chunk loading: "+name);
+			Object[] before = FindObjectsOfType(typeof(LevelChunkPrefab));
 			loadStatus = Application.LoadLevelAdditiveAsync(sceneName);
 			yield return loadStatus;
+			loadStatus = null;
+			// The loaded scene's root is the chunk prefab it added, the new one nearest to this chunk.
+			float nearest = Mathf.Infinity;
+			foreach(LevelChunkPrefab root in FindObjectsOfType(typeof(LevelChunkPrefab))){
+				float d = (root.transform.position - transform.position).sqrMagnitude;
+				if(System.Array.IndexOf(before, root) < 0 && d < nearest){
+					nearest = d;
+					setLoadedChunk(root.gameObject);
+				}
+			}
 			Debug.Log("Loading complete: "+name);
 		}
 	}

@@ -151,13 +151,16 @@ public class AudioTests : GameTest
 	[Fact]
 	public void ShuffledClipsNeverRepeatBackToBack()
 	{
-		AudioClipShuffle shuffle = new AudioClipShuffle(new[] { Clip("a"), Clip("b"), Clip("c") });
-		AudioClip last = null;
-		for (int i = 0; i < 60; i++)
+		foreach (AudioClip[] clips in new[] { new[] { Clip("x"), Clip("y") }, new[] { Clip("a"), Clip("b"), Clip("c") } })
 		{
-			AudioClip clip = shuffle.GetAudioClip();
-			Assert.NotSame(last, clip);
-			last = clip;
+			AudioClipShuffle shuffle = new AudioClipShuffle(clips);
+			AudioClip last = null;
+			for (int i = 0; i < 60; i++)
+			{
+				AudioClip clip = shuffle.GetAudioClip();
+				Assert.NotSame(last, clip);
+				last = clip;
+			}
 		}
 	}
 

@@ -430,13 +430,20 @@ public class LevelFlowTests : GameTest
 			Make("chunk", Vector3.zero).AddComponent<LevelChunk>().sceneName = "chunk1";
 		});
 		Player.RegisterScene("lvl2", () => Make("lvl2 root", Vector3.zero));
-		Player.RegisterScene("chunk1", () => Make("chunk content", Vector3.zero));
+		Player.RegisterScene("chunk1", () => Make("chunk content", Vector3.zero).AddComponent<LevelChunkPrefab>());
 		Player.Start("lvl1");
 		Player.Frames(5, dt);
-		Assert.Null(GameObject.Find("chunk content"));
-		GameObject.Find("walker").transform.position = Vector3.zero;
-		Player.Frames(5, dt);
-		Assert.NotNull(GameObject.Find("chunk content"));
+		Assert.Empty(Object.FindObjectsOfType(typeof(LevelChunkPrefab)));
+		Transform walker = GameObject.Find("walker").transform;
+		for (int i = 0; i < 2; i++)
+		{
+			walker.position = Vector3.zero;
+			Player.Frames(5, dt);
+			Assert.Single(Object.FindObjectsOfType(typeof(LevelChunkPrefab)));
+			walker.position = new Vector3(10f, 0f, 0f);
+			Player.Frames(2, dt);
+			Assert.Empty(Object.FindObjectsOfType(typeof(LevelChunkPrefab)));
+		}
 
 		loader.StartLoad(null);
 		Assert.Equal(AsyncLevelLoader.LoadingState.NOT_SELECTED, loader.state);

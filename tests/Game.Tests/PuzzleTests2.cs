@@ -110,14 +110,16 @@ public partial class PuzzleTests
 	}
 
 	[Fact]
-	public void SwordfishThrownAtTheBirdIsEatenAndResetRewindsTheBird()
+	public void TheSwordfishHuntsTheDogIntoTheBirdWhichEatsItAndResetRewindsTheBird()
 	{
 		BirdController bird = null;
 		SwordfishLauncher launcher = null;
+		GameObject dog = null;
 		Player.Build(() =>
 		{
 			Level();
-			GameObject go = Make("bird", Vector3.zero);
+			dog = Scenes.Hero(new Vector3(-6f, -2f, 0f));
+			GameObject go = Make("bird", new Vector3(0f, -2f, 0f));
 			bird = go.AddComponent<BirdController>();
 			bird.detector = Box(go, "beak", Vector3.zero, new Vector3(2f, 2f, 1f), true).gameObject.AddComponent<TagDetector>();
 			bird.detector.tags = new[] { "Enemy" };
@@ -126,24 +128,31 @@ public partial class PuzzleTests
 			bird.bodyHelper = go.AddComponent<BirdBodyHelper>();
 			bird.bodyHelper.fishHolder = Scenes.Child(go, "claws", new Vector3(0f, 1f, 0f));
 			bird.bodyHelper.splines = new LineStraight[0];
-			GameObject fish = Make("swordfish", new Vector3(-3f, -2f, 0f));
+			GameObject fish = Make("swordfish", new Vector3(-3f, -3.5f, 0f));
 			fish.tag = "Enemy";
 			fish.AddComponent<SphereCollider>().radius = 0.2f;
+			fish.AddComponent<Rigidbody>().useGravity = false;
 			FishController3 fc = fish.AddComponent<FishController3>();
 			fc.heartSystem = fish.AddComponent<ParticleSystem>();
-			launcher = Make("launcher", new Vector3(-3f, -2f, 0f)).AddComponent<SwordfishLauncher>();
-			launcher.fish = fish.AddComponent<Rigidbody>();
-			launcher.interval = 0.5f;
+			fc.raycastMask = -1;
+			fc.speed = 1f;
+			launcher = Make("launcher", fish.transform.position).AddComponent<SwordfishLauncher>();
+			launcher.fish = fc;
 			EffectSolveBird solve = go.AddComponent<EffectSolveBird>();
 			solve.bird = bird;
 			solve.fish = launcher;
 			fc.OnSwordfishDie = solve;
 		});
 		GameObject swordfish = launcher.fish.gameObject;
-		Player.Frames(60, dt);
+		for (int i = 0; i < 30; i++)
+		{
+			dog.transform.position += new Vector3(0.3f, 0f, 0f); // runs past, above the fish, to the bird's far side
+			Player.Frame(dt);
+		}
+		Player.Frames(90, dt);
 		Assert.Equal(bird.bodyHelper.fishHolder.transform, swordfish.transform.parent);
 		Assert.Equal(SwordfishLauncher.State.killed, launcher.state);
-		Assert.False(swordfish.activeSelf);
+		Assert.False(launcher.fish.getStihani());
 
 		bird.effectStart();
 		AnimationState attack = bird.birdAnim["ptak_jap_attack_02"];
