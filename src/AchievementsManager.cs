@@ -120,7 +120,7 @@ public class AchievementsManager : MonoBehaviour
 			
 			timesDied+= levelStat.timesDied;
 			timesPlayed+= levelStat.timesPlayed;
-			if (levelStat.bestTime != float.MaxValue) bestTime += levelStat.bestTime;
+			if (levelStat.bestTime != float.MaxValue) bestTime = (bestTime == float.MaxValue ? 0f : bestTime) + levelStat.bestTime;
 			timeElapsedTotal+= levelStat.timeElapsedTotal;
 			bonesCollected+= levelStat.bonesCollected;
 			bulbsCollected+= levelStat.bulbsCollected;
@@ -196,7 +196,7 @@ public class AchievementsManager : MonoBehaviour
 	
 	protected static void Authenticate(bool force)
 	{
-		if (_initialised && !force) return;
+		if (_initialised) { if (force) PlayGameServices.authenticate(); return; }
 		
 		if (PaymentManager.storeType == STORE_TYPE.GOOGLE_PLAY || PaymentManager.storeType == STORE_TYPE.SAMSUNG)
 		{
