@@ -19,6 +19,8 @@ public class ActivateGOByPsystem : ResetterBase
 	private void EnableGameObject(bool value) {
 		if(recursive) {
 			target.SetActive(value);
+		}
+		else {
 			target.active = value;
 		}
 	}
