@@ -33,6 +33,8 @@ public class ActivateGoTrigger : ResetterBase
 
 	void OnTriggerEnter(Collider other)
 	{
+		if(target == null) { return; }
+
 		target.Rewind();
 		target.Sample();
 		target.Play();
