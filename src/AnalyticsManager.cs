@@ -538,7 +538,7 @@ public class AnalyticsManager
         
         string levelName = levelData.name;
 
-        Dictionary<string, string> parameters = new Dictionary<string, string>
+        Dictionary<string, object> parameters = new Dictionary<string, object>
         {
             { "Times Died", ApproxNumber( stats.timesDied, 0, 20, 10 ) },
             { "Times Played", ApproxNumber( stats.timesPlayed, 0, 20, 10 ) },
@@ -574,6 +574,8 @@ public class AnalyticsManager
                     parameters.Add("CH_" + checkPointData.name + " TimeElapsed", ApproxNumber(Mathf.RoundToInt(checkpoint.timeElapsed / 60), 1, 30, 10));
             }
         }
+
+        UnityAnalytics.CustomEvent(LEVEL + levelName, parameters);
     }
 
     protected static string ApproxNumber(float value, float min, float max, int samples)
@@ -634,7 +636,7 @@ public class AnalyticsManager
 
             timesDied += stats.timesDied;
             timesPlayed += stats.timesPlayed;
-            bestTime += stats.bestTime;
+            if (stats.bestTime != float.MaxValue) bestTime += stats.bestTime;
             timeElapsedTotal += stats.timeElapsedTotal;
 
             bonesCollected += stats.bonesCollected;
