@@ -105,7 +105,7 @@ public class AudioMovementController : MonoBehaviour
 			{
 				angle += 360;
 			}
-			if(Mathf.DeltaAngle(angle, limitDirectionAngle) > limitDirectionAngleThreshold)
+			if(Mathf.Abs(Mathf.DeltaAngle(angle, limitDirectionAngle)) > limitDirectionAngleThreshold)
 			{
 				volMovement = 0;
 			}
