@@ -57,7 +57,7 @@ public class AudioMovementDirectionalController : EffectAudio {
 				}
 				
 				result = null;
-				if (candidates != null) {
+				if (candidates != null && candidates.Length > 0) {
 					result = candidates[UnityEngine.Random.Range(0, candidates.Length)];
 				}
 				Stop();
