@@ -105,7 +105,9 @@ public class AudioMovementGravController : MonoBehaviour
  			if(HITSOUND_TRESHOLD > 0 && time-LAST_HITSOUND_TIME>HITSOUND_TRESHOLD)
 			{
 				proxyAudioEffect.volume = audioParams.volume;
-				proxyAudioEffect.PlayAudioClip(audioClipsFall[UnityEngine.Random.Range(0, audioClipsFall.Length)]);
+				if (audioClipsFall.Length > 0) {
+					proxyAudioEffect.PlayAudioClip(audioClipsFall[UnityEngine.Random.Range(0, audioClipsFall.Length)]);
+				}
 				
 				LAST_HITSOUND_TIME = time;
 			}
