@@ -43,7 +43,7 @@ public class AudioMovementMultiClipController : MonoBehaviour
 			sourceStill.RebuildSourceFromAudioParams();
 		}
 		
-		if(audioClipMove!=null)
+		if(audioClipMove!=null && audioClipMove.Length>0)
 		{
 			GameObject childB = new GameObject("SoundMoveA");
 			childB.transform.parent = _transform;
@@ -106,7 +106,7 @@ public class AudioMovementMultiClipController : MonoBehaviour
 			}
 		}
 		
-		if (audioClipMove != null) {
+		if (audioClipMove != null && audioClipMove.Length > 0) {
 			if(volMovement > minMagnitude) {
 				float lolSclip = Mathf.Clamp((audioClipMove.Length-1)*volMovement, 0, audioClipMove.Length);
 				
