@@ -166,9 +166,11 @@ public class AudioSourceBuffer : MonoBehaviour
 
     void OnDestroy()
     {
-        // Clears Instance first, so every static Play call returns null once the buffer is gone,
-        // and then destroys the pooled children.
-        Instance = null;
+        // Clears Instance when it is this buffer, so every static Play call returns null once the
+        // buffer is gone (a destroyed duplicate leaves the kept one), and then destroys the pooled
+        // children.
+        if (Instance == this)
+            Instance = null;
         if (audioSources != null)
         {
             for (int i = 0, length = audioSources.Length; i < length; i++)
@@ -237,6 +239,7 @@ public class AudioSourceBuffer : MonoBehaviour
             // AudioParams is given.
             audioSource.transform.position = worldPosition;
             audioSource.clip = clip;
+            audioSource.timeSamples = GetCurrentDelayTime(clip, Time.realtimeSinceStartup, noteTempo);
 
             // Apply audio params.
             if (audioParams.Length > 0)
@@ -320,6 +323,7 @@ public class AudioSourceBuffer : MonoBehaviour
         if (audioSource != null)
         {
             audioSource.clip = clip;
+            audioSource.timeSamples = GetCurrentDelayTime(clip, Time.realtimeSinceStartup + time, noteTempo);
 
             // Apply audio params.
             if (audioParams.Length > 0)
@@ -358,6 +362,7 @@ public class AudioSourceBuffer : MonoBehaviour
                 // Too long sound for playing.
                 return (audioSource);
             }
+            audioSource.timeSamples = timeSamples;
 
             // Apply audio params.
             if (audioParams.Length > 0)
@@ -616,9 +621,9 @@ public class AudioSourceBuffer : MonoBehaviour
     private static AudioSource GetFreeAudioSource()
     {
         // Sources are reused in this order. First comes the first source that is not playing. Next
-        // comes the first one with a null clip, which is stopped and removed from the tracking
-        // list. Otherwise the pick is the source furthest through its clip, measured as
-        // timeSamples over samples.
+        // comes the first one with a null clip, which is stopped. Otherwise the pick is the source
+        // furthest through its clip, measured as timeSamples over samples. The source handed out
+        // is removed from the tracking list; Play adds it back.
         float oldestPosition = 0f;
         int oldestIndex = 0;
         // Requires Instance to be set; the Play methods check it before calling.
@@ -630,6 +635,8 @@ public class AudioSourceBuffer : MonoBehaviour
             // player has stopped, can reuse.
             if (!audioSource.isPlaying)
             {
+                if (audioSourcesPlaying != null)
+                    audioSourcesPlaying.Remove(audioSource);
                 return audioSource;
             }
             // Some clips are broken during changing scenes, reset them.
@@ -654,6 +661,8 @@ public class AudioSourceBuffer : MonoBehaviour
             }
         }
 
+        if (audioSourcesPlaying != null)
+            audioSourcesPlaying.Remove(audioSources[oldestIndex]);
         return audioSources[oldestIndex];
     }
 
@@ -707,8 +716,11 @@ public class AudioSourceBuffer : MonoBehaviour
     public static int GetCurrentDelayTime(AudioClip clip, float time, NoteTempo noteTempo)
     {
         float tempo = GetTempo(noteTempo);
+        if (!(tempo > 0f) || float.IsInfinity(tempo))
+            return 0;
         // Rounds time up to the next multiple of the note length and returns the gap in samples at
-        // 44100 per second; a time already on a boundary gives 0.
+        // 44100 per second; a time already on a boundary, or a note length of 0 (ZERO or BPM 0),
+        // gives 0.
         float nextBar = Mathf.Ceil(time / tempo);
         return Mathf.RoundToInt((nextBar * tempo - time) * 44100f);
     }
