@@ -125,7 +125,7 @@ public class AudioSourceShuffle : CoreAudioSource {
 			} else {
 				AudioSourceA.clip = GetNextAudioClip(firstToLast);
 			}		
-			AudioSourceA.Play();
+			AudioSourceA.Play((UInt64)AudioSourceBuffer.GetCurrentDelayTime(AudioSourceA.clip, Time.realtimeSinceStartup, this.noteTempo));
 		} else {
 			currentAudioSource = 0;
 			if (randomOrder) {
