@@ -40,7 +40,7 @@ public class AudioVolumeController : Trigger {
         Vector3 size = transform.right * boxCollider.size.x;
         Vector3 leftCenter = transform.position + boxCollider.center + (size * 0.5f);
 
-        float length = size.x;
+        float length = size.magnitude;
         Vector3 meshCenterProjected = _targetPosition;
         Vector3 gateCenterProjected = transform.position + Vector3.Project(meshCenterProjected - transform.position, transform.right);
 
