@@ -167,19 +167,12 @@ public class BezierSegmentation : MonoBehaviour
 
   /// <summary>
   /// Samples one spacing ahead of _progress, or one behind when reversed, and takes the normalized
-  /// difference as the travel direction.
+  /// difference as the travel direction; near the ends GetOrientation keeps both samples inside 0..1.
   /// </summary>
   void UpdatePosition()
   {
     _currentPosition = GetPosition(_progress);
-    float newPos = 0f;
-
-    if (reverse == true)
-      newPos = _progress - minSegmentLength / trackLength;
-    else
-      newPos = _progress + minSegmentLength / trackLength;
-
-    _orientation = (GetPosition(newPos) - _currentPosition).normalized;
+    _orientation = GetOrientation(_progress);
   }
 
   public MineCartController AddMinecart(MineCartController minecart)
