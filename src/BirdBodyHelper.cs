@@ -68,6 +68,10 @@ public class BirdBodyHelper : MonoBehaviour
 		receiver.Destroy();
 	}
 
+	void OnDestroy() {
+		Destroy();
+	}
+
 	void OnDrawGizmosSelected () {
 		Gizmos.DrawWireCube(transform.position + bounds.center, bounds.size);
 	}
