@@ -46,7 +46,10 @@ public class BlindMaskTrigger : MonoBehaviour
 			if (meshFilter != null && meshFilter.mesh != null)
 			{
 				if (animate)
-					_alpha = Mathf.Clamp01(Mathf.RoundToInt(Mathf.Lerp(_alpha, alpha, Time.deltaTime * speed) * 100) * 0.01f);
+				{
+					float next = Mathf.Lerp(_alpha, alpha, Time.deltaTime * speed) * 100;
+					_alpha = Mathf.Clamp01((alpha > _alpha ? Mathf.CeilToInt(next) : Mathf.FloorToInt(next)) * 0.01f);
+				}
 				else
 					_alpha = alpha;
 
