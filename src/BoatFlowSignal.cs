@@ -268,6 +268,7 @@ public class BoatFlowSignal : FlowMagnet
 				leftSailWave.amp = 0.3f * sailProgress; 
 				leftSailWave.amp2 = 0.1f * sailProgress; 
 				leftSailWave.phase += Time.deltaTime * animationProgress * 4;
+				leftSailWave.MeshChanged();
 			}
 			if(rightSailWave != null)
 			{
