@@ -14,13 +14,12 @@ public class CameraDetector : MonoBehaviour
 	void Awake()
 	{
 		cam = Camera.main;
-		// The frustum planes are computed once, so camera movement after Awake is not reflected in
-		// detection.
 		planes = GeometryUtility.CalculateFrustumPlanes(cam);
 	}
 	
 	void Update()
 	{
+		planes = GeometryUtility.CalculateFrustumPlanes(cam);
 		detected = GeometryUtility.TestPlanesAABB(planes, GetComponent<Collider>().bounds);
 	}
 
