@@ -33,7 +33,7 @@ public class CheckPoint : MonoBehaviour, IObjectUID
     protected virtual void Awake()
     {
         pissitude = false;
-        firstResetEver = false;
+        firstResetEver = true;
 
         if (UID > 0 && SaveManager.HasCheckpoint(UID) && GameData.data.checkPointManager.Internal_Data[0].UID != UID)
         {
