@@ -125,14 +125,14 @@ public class CheckPointManager : MonoBehaviour
 
                 AnalyticsManager.AddCheckpoint(cpDataToLoad.UID);
             }
-            else
+            else if (cpData != null)
             {
                 SaveManager.GetCurrentSlot().lastVisitedCheckpoint = cpData.UID;
 
                 AnalyticsManager.AddCheckpoint(cpData.UID);
             }
         }
-        else
+        else if (cpData != null)
         {
             SaveManager.GetCurrentSlot().lastVisitedCheckpoint = cpData.UID;
 
@@ -151,12 +151,12 @@ public class CheckPointManager : MonoBehaviour
 
         if (ltl != null && GameData.data != null && checkPoints != null)
         {
-            if (ltl.checkPointToLoadUID == -1)
+            if (ltl.checkPointToLoadUID == -1 && cpData != null)
             {
                 ltl.checkPointToLoadUID = cpData.UID;
             }
 
-            if (ltl.checkPointToLoadUID != cpData.UID)
+            if (cpData != null && ltl.checkPointToLoadUID != cpData.UID)
             {
                 spawnedFromBeginning = false;
             }
@@ -314,7 +314,7 @@ public class CheckPointManager : MonoBehaviour
 
         if (cpData != null)
         {
-            CheckPoint[] orderedCheckpoints=(CheckPoint[])cpList.Clone();
+            CheckPoint[] orderedCheckpoints=new CheckPoint[cpData.Length];
 
             for (int i = 0; i < cpData.Length; i++)
             {
