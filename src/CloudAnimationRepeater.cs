@@ -89,6 +89,6 @@ public class CloudAnimationRepeater : MonoBehaviour
     {
         Gizmos.matrix = transform.localToWorldMatrix;
         Gizmos.color = Color.yellow;
-        Gizmos.DrawWireCube(bounds.center, bounds.extents);
+        Gizmos.DrawWireCube(bounds.center, bounds.size);
     }
 }
