@@ -203,7 +203,7 @@ public class CloudController : ObjectFingerMover
 			
 			if (glueBlocked)
 			{
-				shakeAnim.Play();
+				playShakeAnimation();
 			}
 			else
 			{
