@@ -55,7 +55,7 @@ public class CockpitIntegrity : MonoBehaviour
                 return i;
             }
         }
-        for (int i = window; i < crackIndicators.Length; i++)
+        for (int i = Mathf.Max(window, 0); i < crackIndicators.Length; i++)
         {
             if (!isCracked(i))
             {
