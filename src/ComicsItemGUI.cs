@@ -125,7 +125,7 @@ public class ComicsItemGUI : FunctionButtonGUI, IObjectUID {
 			}
 		}
 		hover = mouseDown = false;
-		finger = -1;
+		fingerDown = -1;
 		fingerTravelDistance = 0;
 	}
 

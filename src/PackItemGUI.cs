@@ -203,7 +203,7 @@ public class PackItemGUI : FunctionButtonGUI, IObjectUID
 		}
 		this.hover = false;
 		this.mouseDown = false;
-		finger = -1;
+		this.fingerDown = -1;
 		this.fingerTravelDistance = 0f;
 	}
 
