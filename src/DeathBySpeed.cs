@@ -13,7 +13,7 @@ public class DeathBySpeed : MonoBehaviour {
                 lastNormal = cp.normal;
                 float dot_velocity = Vector3.Dot(rigidbody.velocity, cp.normal);
                 float dot_normal = Vector3.Dot(Vector3.up, cp.normal);
-                if(dot_velocity < -0.2f && dot_normal > 0.5f){
+                if(dot_velocity < -killVelocity && dot_normal > 0.5f){
                     Mimpi mimpi = col.gameObject.GetComponent<Mimpi>();
                     mimpi.die(false);
                 }
