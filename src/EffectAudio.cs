@@ -130,7 +130,7 @@ public class EffectAudio : EffectBase
                 Stop();
             }
             source = AudioSourceBuffer.Play(clip, new AudioParams[] { audioParams });
-            if (sourceBufferMap.ContainsKey(source) && sourceBufferMap[source] != this)
+            if (source != null && sourceBufferMap.ContainsKey(source) && sourceBufferMap[source] != this)
             {
                 EffectAudio previousOwner = sourceBufferMap[source];
                 previousOwner.Stop();
@@ -481,7 +481,10 @@ public class EffectAudio : EffectBase
         set
         {
             audioParams.pitch = value;
-            source.pitch = value;
+            if (source != null)
+            {
+                source.pitch = value;
+            }
         }
     }
 

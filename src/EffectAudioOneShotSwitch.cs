@@ -55,7 +55,7 @@ public class EffectAudioOneShotSwitch : EffectBase {
 	}
 
 	void Update() {
-		if (pendingStopOnPlayed)
+		if (pendingStopOnPlayed && source != null)
 		if (!source.isPlaying)
 		{
 			pendingStopOnPlayed = false;
