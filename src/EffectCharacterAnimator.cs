@@ -97,6 +97,7 @@ public class EffectCharacterAnimator : EffectBase{
 		}
 	
 		//create animation component and start it
+		transitionStarted = false;
 		animOnPLayer = player.AddComponent<Animation>();
 		animOnPLayer.AddClip(animationToPlay, animationToPlay.name);
 		animOnPLayer.clip = animationToPlay;
