@@ -106,6 +106,10 @@ public class EffectCharacterAnimatorNew : EffectBase {
             pes = player.GetComponent<Mimpi>();
             mimAnimC = pes.animControl;
         }
+        else
+        {
+            return;
+        }
 
 
         pes.pause();
@@ -141,11 +145,15 @@ public class EffectCharacterAnimatorNew : EffectBase {
         }
 
         Animation anim = animationMover.AddComponent<Animation>();
-        anim.AddClip(animationToPlay, animationToPlay.name);
-        anim.clip = animationToPlay;
-        anim.Play();
+        if (animationToPlay != null)
+        {
+            anim.AddClip(animationToPlay, animationToPlay.name);
+            anim.clip = animationToPlay;
+            anim.Play();
+        }
 
         animStarted = Time.time;
+        transitionStarted = false;
 
         if (generateBubble)
         {
