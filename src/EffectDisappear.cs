@@ -69,6 +69,7 @@ public class EffectDisappear : EffectBase {
 
 		float absRozdil = Mathf.Abs(rozdil);
 		if(move >= absRozdil){
+			curAlpha = to;
 			aplyAlpha(to);
 			return true;
 		}else{
