@@ -30,7 +30,9 @@ public class EffectExplosive : EffectBase {
 	
 	public override void effectReset(){
 		callOnEffectRestarting();
-		Destroy(emitorInstance);
+		ParticleSystem emitorSystem = emitorInstance as ParticleSystem;
+		if (emitorSystem != null) Destroy(emitorSystem.gameObject);
+		else Destroy(emitorInstance);
 		showCollider();
 		callOnEffectRestarted();
 	}

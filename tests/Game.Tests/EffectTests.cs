@@ -269,7 +269,7 @@ public class EffectTests : EffectScene
 		Player.Frame(dt);
 		Assert.Equal(1, spawn.transform.childCount);
 		Assert.True(crate == null);
-		Assert.Null(GameObject.Find("explosion(Clone)").GetComponent<ParticleSystem>());
+		Assert.Null(GameObject.Find("explosion(Clone)"));
 		Assert.True(bomb.renderer.enabled && bomb.collider.enabled);
 		Assert.Empty(Player.errors);
 	}
