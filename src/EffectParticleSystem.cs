@@ -63,7 +63,7 @@ public class EffectParticleSystem : EffectBase {
 		running = true;
 		
 		
-		if(particles.gameObject.active)
+		if(particles != null && particles.gameObject.active)
 		{
 			if (!stop)
 			{
@@ -107,6 +107,7 @@ public class EffectParticleSystem : EffectBase {
 	public override void effectReset()
 	{
 		callOnEffectRestarting();
+		CancelInvoke("PlayParticleSystem");
 		Reset();
 		callOnEffectRestarted();
 	}

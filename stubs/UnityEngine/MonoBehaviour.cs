@@ -72,6 +72,8 @@ namespace UnityEngine
 			Player.invokes.Add(new Player.PendingInvoke { target = this, method = methodName, at = Time.time + time });
 		}
 
+		public void CancelInvoke(string methodName) { Player.invokes.RemoveAll(i => i.target == this && i.method == methodName); }
+
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
