@@ -13,6 +13,7 @@ public class EffectShake : EffectBase {
 	private float timeStarted;
 	
 	private float originalAngleShake;
+	private Quaternion originalRotation = Quaternion.identity;
 	
 	void  Update (){
 		if(shaking){
@@ -64,11 +65,9 @@ public class EffectShake : EffectBase {
 			transform.position -= originalShake;
 			originalShake = Vector3.zero;
 		}else if(mode == shakeMode.zAxis){
-			Quaternion lr = transform.localRotation;
-			
-			lr.z -= originalAngleShake;
-			
-			transform.localRotation = lr;
+			if(originalAngleShake != 0){
+				transform.localRotation = originalRotation;
+			}
 			
 			originalAngleShake = 0;
 		}
@@ -91,6 +90,7 @@ public class EffectShake : EffectBase {
 		originalAngleShake = ((Random.value - 0.5f) * 2) * magnitude;
 		
 		Quaternion lr = transform.localRotation;
+		originalRotation = lr;
 		
 		lr.z += originalAngleShake;
 		
@@ -110,6 +110,7 @@ public class EffectShake : EffectBase {
 	
 	public override void  effectReset (){
 		callOnEffectRestarting();
+		stop();
 		callOnEffectRestarted();
 	}
 	
