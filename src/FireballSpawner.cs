@@ -126,9 +126,8 @@ public class FireballSpawner : EffectBase
 			{
 				//These are fireballs, continue ignoring collisions
 				c.EnableColliders(true);
-				return;
 			}
-			if(IsBouncy(hit.collider))
+			else if(IsBouncy(hit.collider))
 			{
 				// bounce off it
 				{
