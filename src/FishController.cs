@@ -113,7 +113,10 @@ public class FishController : ResetterBase
 
 	protected virtual void closeMouth()
 	{
-		eatAnim.Play(animClipClose);
+		if (eatAnim != null)
+		{
+			eatAnim.Play(animClipClose);
+		}
         if (mouthOpen && fishEatAudioSource != null)
         {
             fishEatAudioSource.Play(null);
