@@ -276,9 +276,9 @@ public class FishControllerRider : EffectBase
 						AnalyticsManager.AddFishTraveledMeters(Mathf.Abs(velocity.x));
 					}
 					Vector3 newPos = lastPosition + velocity;
-					newPos.x = Mathf.Clamp(newPos.x, lastPosition.x, destination.x);
-					newPos.y = Mathf.Clamp(newPos.y, lastPosition.y, destination.y);
-					newPos.z = Mathf.Clamp(newPos.z, lastPosition.z, destination.z);
+					newPos.x = Mathf.Clamp(newPos.x, Mathf.Min(lastPosition.x, destination.x), Mathf.Max(lastPosition.x, destination.x));
+					newPos.y = Mathf.Clamp(newPos.y, Mathf.Min(lastPosition.y, destination.y), Mathf.Max(lastPosition.y, destination.y));
+					newPos.z = Mathf.Clamp(newPos.z, Mathf.Min(lastPosition.z, destination.z), Mathf.Max(lastPosition.z, destination.z));
 					
 					Rigidbody rb = _transform.rigidbody;
 					if (rb != null)
