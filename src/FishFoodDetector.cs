@@ -38,6 +38,7 @@ public class FishFoodDetector : MonoBehaviour {
             if (swarmDetect[i] == null) continue;
 
             _detectedFood = swarmDetect[i].DetectSwarm(_collider.bounds, _transform.position, out _foodPosition, InteractiveMeshSwarmControl.SwarmFilter.IN_WATER);
+            if (_detectedFood) break;
         }
             if (_detectedFood)
             {
