@@ -56,12 +56,12 @@ public class FlySpawner : MonoBehaviour
 				{
 					spawn();
 				}
-				
-				if (flyesActive != 1)
-				{
-					ActivateFlyes();
-					flyesActive = 1;
-				}
+			}
+			
+			if (flyesActive != 1)
+			{
+				ActivateFlyes();
+				flyesActive = 1;
 			}
 		}
 		else
@@ -157,7 +157,7 @@ public class FlySpawner : MonoBehaviour
 	
 	public void reset()
 	{
-		FlyController[] children = gameObject.GetComponentsInChildren<FlyController>();
+		FlyController[] children = flyes.ToArray();
 		foreach (FlyController fly in children)
 		{
 			Destroy(fly.gameObject);
