@@ -234,7 +234,7 @@ public class FxLineRopeAnimator : FXLineRenderer {
 		            points[i + 1].x -= constraintFactor * (1.0f - stretch) * delta.x;
 		            points[i + 1].y -= constraintFactor * (1.0f - stretch) * delta.y;
 
-		            stretch = useTwoHandles && (i + 1 == points.Length-1) ? 1 : 0.5f;
+		            stretch = useTwoHandles && (i + 2 == points.Length-1) ? 1 : 0.5f;
 		        }
 			}
 
