@@ -84,7 +84,7 @@ public class GamePadInput : AbstractInput {
 	public override bool GetConfirmButtonDown() {
 		Init();
 
-		return _jump;
+		return _jumpFrame;
 	}
 
 	public override bool GetBackButtonDown() {
@@ -136,6 +136,8 @@ public class GamePadInput : AbstractInput {
 		_r1Frame = false;
 		_jumpFrame = false;
 		_backFrame = false;
+		_startFrame = false;
+		_selectFrame = false;
 		_horizontalFrame = 0;
 		_verticalFrame = 0;
 		_horizontal2Frame = 0;
