@@ -37,12 +37,12 @@ public class GroundDetector : MonoBehaviour
 
     void OnCollisionExit(Collision c)
     {
-        grounds.Remove(c.collider);
+        bool removed = grounds.Remove(c.collider);
 
         if (grounds.Count == 0)
         {
             touchingGround = false;
-            if (onGroundLeft != null) onGroundLeft();
+            if (removed && onGroundLeft != null) onGroundLeft();
         }
     }
 
