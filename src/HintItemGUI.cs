@@ -140,7 +140,7 @@ public class HintItemGUI : FunctionButtonGUI
 		}
 		
 		hover = mouseDown = false;
-		finger = -1;
+		fingerDown = -1;
 		fingerTravelDistance = 0;
     }
 
