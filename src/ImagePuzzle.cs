@@ -106,7 +106,8 @@ public class ImagePuzzle : MonoBehaviour
 	{
 		if (levelStarted)
 			return;
-		lvlToLoad.activateLevel();
+		if (lvlToLoad != null)
+			lvlToLoad.activateLevel();
 		levelStarted=true;
 		loader.StartLevel();
 		gameObject.SetActive (false);
