@@ -27,6 +27,12 @@ public class ImagePuzzlePiece : TouchButton
 		createShadow ();
 	}
 
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+		FingerGestures.OnFingerMove -= onFingerMove;
+	}
+
 	void setShadowVisible(bool visible)
 	{
 		shadow.renderer.enabled = visible;
