@@ -38,7 +38,7 @@ public class IndicatorRing : IndicatorBase
 		if (val > max)
 		{ val = max; }
 		
-		var arcAngle = 360f*(val/(max-min));
+		var arcAngle = 360f*((val-min)/(max-min));
 		
 		var angleStep = arcAngle/segments;
 		for (int i=0; i <= segments; i++)
