@@ -187,12 +187,12 @@ public class JacobsLadder : FXLineRenderer
 		UpdatePositions ();
 
 		if (fullPositions != null) {
-			Vector3 lastPos = fullPositions [0];
+			Vector3 lastPos = transform.TransformPoint(fullPositions [0]);
 
 			for (int i = 1; i < fullPositions.Length; i++) {
-				Gizmos.DrawLine (lastPos, fullPositions [i]);
+				Gizmos.DrawLine (lastPos, transform.TransformPoint(fullPositions [i]));
 
-				lastPos = fullPositions [i];
+				lastPos = transform.TransformPoint(fullPositions [i]);
 			}
 		}
 
