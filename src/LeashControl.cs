@@ -101,6 +101,11 @@ public class LeashControl : MonoBehaviour
 		if( l!=null )
 			l.assignLeash(null);
 		
+		if( voditkoGO!=null )
+			Destroy( voditkoGO );
+		if( touchCollider!=null )
+			Destroy( touchCollider.gameObject );
+		
 	}
 	void OnEnable()
 	{
@@ -118,6 +123,9 @@ public class LeashControl : MonoBehaviour
 		FingerGestures.OnFingerUp -= OnFingerUp;
 		
 		if(voditkoGO!=null) voditkoGO.active=false;
+		
+		mouseDown=false;
+		lastFingerIndex=-1;
 		
 		if( touchCollider!=null )
 			touchCollider.enabled=false;
