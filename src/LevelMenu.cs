@@ -171,7 +171,10 @@ public class LevelMenu : MonoBehaviour
                 }
 
                 showSettings = false;
-                dog.die(false);
+                if (dog != null)
+                {
+                    dog.die(false);
+                }
             }
 
             if (GUILayout.Button("Select Checkpoint", GUILayout.Height(Screen.height * 0.08f)))
