@@ -130,7 +130,7 @@ public class FXRectangleRenderer : FXLineRenderer {
 	}
 
 	public virtual void UpdateColor(Color32 color, float progress) {
-		int length 		= Mathf.Clamp(Mathf.RoundToInt(progress * (_colors.Length - 1)), 0, _colors.Length - 1);
+		int length 		= Mathf.Clamp(Mathf.RoundToInt(progress * _colors.Length), 0, _colors.Length);
 
 		for (int i = 0; i < _colors.Length; i++) {
 			if (i < length) {

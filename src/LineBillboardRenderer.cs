@@ -209,7 +209,7 @@ public class LineBillboardRenderer : FXLineRenderer {
 		Color[] colors = mesh.colors;
 
 		int totalLength = colors.Length;
-		int length 		= Mathf.Clamp(Mathf.RoundToInt(progress * (totalLength - 1)), 0, totalLength - 1);
+		int length 		= Mathf.Clamp(Mathf.RoundToInt(progress * totalLength), 0, totalLength);
 
 		for (int i = 0; i < colors.Length; i++) {
 			if (i < length) {
