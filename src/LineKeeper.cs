@@ -32,7 +32,7 @@ public class LineKeeper : MonoBehaviour
 
     public void updateLine()
     {
-        if (line != null)
+        if (line != null && secondObject != null)
         {
             line.SetPosition(0, transform.position);
             line.SetPosition(1, secondObject.position);
