@@ -132,9 +132,9 @@ public class LoopCrossFader : CoreAudioSource {
 
 			if (finalCrossFade >= 1.0f){
 				leftSoundVolume = 0.0f;
-				rightSoundVolume = this._volume;
+				rightSoundVolume = 1.0f;
 			} else if (clipIndexFR == clipIndexFL){
-				leftSoundVolume = this._volume;
+				leftSoundVolume = 1.0f;
 				rightSoundVolume = 0.0f;
 			}
 
