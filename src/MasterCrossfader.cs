@@ -73,7 +73,7 @@ public class MasterCrossfader : CoreAudioSource {
 						if (!layer.audioA.isPlaying) layer.audioA.Play();
 						layer.audioA.timeSamples = GetTimeSamples(layer.audioA.clip, layer.samples);
 					} else {
-						targetLayer.audioA.Stop();
+						layer.audioA.Stop();
 					}
 					
 					layer.UpdateVolume(masterMusicVolume);
