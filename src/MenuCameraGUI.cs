@@ -268,7 +268,8 @@ public class MenuCameraGUI : MonoBehaviour {
 					transition.Play();
 				}
 			} else {
-				history.Insert(0,_currentScreen);
+				if(_currentScreen != screen)
+					history.Insert(0,_currentScreen);
 				SetScreenInternal(screen);
 			}
 		}
