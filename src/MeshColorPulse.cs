@@ -49,6 +49,7 @@ public class MeshColorPulse : MonoBehaviour {
 		
 		
 		quad.mesh.RecalculateBounds();
+		Destroy(quad.mesh);
 		quad.mesh = mesh;
 	}
 }
