@@ -124,6 +124,7 @@ public class MimpiAnimationController : MonoBehaviour {
 		SkinControlGUI.skinPath = sd.skinPrefab;
 
 		InstantiateSkin();
+		rotateSprite();
 
 		PlayAnimation(curAnim);
 	}
