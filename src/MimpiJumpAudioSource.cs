@@ -88,13 +88,17 @@ public class MimpiJumpAudioSource : MonoBehaviour {
 		if (mimpi == null) return;
 		
 		if (!mimpi.bubble.isOn) {
+			if (mimpiWalkBubble != null && mimpiWalkBubble.isPlaying) mimpiWalkBubble.Stop();
 			if (mimpiWalk != null && mimpiWalk.isPlaying != walking) {
 				if (walking) mimpiWalk.Play();
 				else mimpiWalk.Stop();
 			}
-		} else if (mimpiWalkBubble != null && mimpiWalkBubble.isPlaying != walkingBubble) {
-			if (walkingBubble) mimpiWalkBubble.Play();
-			else mimpiWalkBubble.Stop();
+		} else {
+			if (mimpiWalk != null && mimpiWalk.isPlaying) mimpiWalk.Stop();
+			if (mimpiWalkBubble != null && mimpiWalkBubble.isPlaying != walkingBubble) {
+				if (walkingBubble) mimpiWalkBubble.Play();
+				else mimpiWalkBubble.Stop();
+			}
 		}
 	}
 }
