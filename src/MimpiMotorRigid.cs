@@ -447,8 +447,12 @@ public class MimpiMotorRigid : BaseMotor {
 
 			if (!mimpiIsInLiquid && checkNormal (normal)) {
 				groundingDotek = new Ray(new Vector3(contactPointsX[i], contactPointsY[i], contactPointsZ[i]), normal);
+				bool landed = !grounded;
 				grounded = true;
 				lastGroundedTime = Time.fixedTime;
+				if (landed && OnGroundedhandler != null) {
+					OnGroundedhandler();
+				}
 				groundNormal = normal;
 				if (checkTilt(normal)) {
 					rotate = true;
@@ -461,6 +465,9 @@ public class MimpiMotorRigid : BaseMotor {
 		if (!grounded && dotekyCount >= 2 && checkNormal (ultraNormal.normalized)) {
 			grounded = true;
 			lastGroundedTime = Time.fixedTime;
+			if (OnGroundedhandler != null) {
+				OnGroundedhandler();
+			}
 			groundNormal = ultraNormal.normalized;
 			if (checkTilt(ultraNormal.normalized) && !mimpiIsInLiquid) {
 				rotate = true;
