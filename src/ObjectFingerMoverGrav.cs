@@ -92,11 +92,13 @@ public class ObjectFingerMoverGrav : ObjectFingerMover
             Vector3 newPos = objPos + oneStep;
             if (!moveOnX)
             {
-                vel.x = newPos.x = 0.0f;
+                vel.x = 0.0f;
+                newPos.x = objPos.x;
             }
             if (!moveOnY)
             {
-                vel.y = newPos.y = 0.0f;
+                vel.y = 0.0f;
+                newPos.y = objPos.y;
             }
             if (rigBody != null)
             {
