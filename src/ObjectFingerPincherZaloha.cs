@@ -36,6 +36,14 @@ public class ObjectFingerPincherZaloha : ObjectFingerMover
 
         }
 
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        FingerGestures.OnPinchBegin -= onPinchBegin;
+        FingerGestures.OnPinchMove -= onPinchMove;
+        FingerGestures.OnPinchEnd -= onPinchEnd;
+    }
+
     protected int updatePinchVars(Vector2 coords, Vector2 coords2)
     {
         RaycastHit hit;
@@ -75,6 +83,8 @@ public class ObjectFingerPincherZaloha : ObjectFingerMover
     void onPinchMove(Vector2 coords, Vector2 coords2, float how)
     {
         Debug.Log("moving pinch: " + coords + coords2 + how);
+        if (!pinching)
+            return;
         updatePinchVars(coords, coords2);
         fingerDistance = computePinchDistance();
         checkPinchDistance();
