@@ -123,7 +123,7 @@ public class ObjectGumShrinker : MonoBehaviour
         {
             startSegnemts[i] = new LineSegment(line.controlPoints[i]);
 
-            float actualDistance = Vector3.Distance(line.controlPoints[0].position, line.controlPoints[i].position);
+            float actualDistance = Vector3.Distance(line.controlPoints[Mathf.Max(i - 1, 0)].position, line.controlPoints[i].position);
             
             totalDistance += actualDistance;
             segmentDistances[i] = totalDistance;
