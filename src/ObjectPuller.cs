@@ -25,7 +25,7 @@ public class ObjectPuller : MonoBehaviour
 		startPos = movableObject.transform.position;
 		rigBody = movableObject.GetComponent<Rigidbody>();
         if (rigBody != null) rigBody.centerOfMass = Vector3.zero;
-		lastRot = wheel.getRotationRatio();
+		if (wheel != null) lastRot = wheel.getRotationRatio();
 		destination = startPos;
     }
 	
@@ -62,6 +62,7 @@ public class ObjectPuller : MonoBehaviour
 
 	protected virtual void Update()
     {
+        if (wheel == null) return;
         float rotRatio = wheel.getRotationRatio();
 		if((oneWay == true && rotRatio >= lastRot) ||  (oneWay == false && rotRatio != lastRot) )
         {
@@ -71,7 +72,7 @@ public class ObjectPuller : MonoBehaviour
 		}
         else
         {
-			hasToMove = false;
+			hasToMove = movableObject.transform.position != destination;
 		}
 	}
 
