@@ -56,6 +56,14 @@ public class MultipleSwitchesBase : SwitchBase
 
     }
 
+	void OnDestroy()
+	{
+		if(recDel != null)
+		{
+			recDel.onUpdate -= CheckFrustum;
+		}
+	}
+
 	protected void InitializeSwitches()
 	{
 		if(!originalSwitchEffectsInitialized)

@@ -39,6 +39,7 @@ public class PortalPuzzle : ResetterBase {
     public Vector3 cloudOrigin;    
 
     private List<CloudController> clouds;
+    private List<CloudController> detectedClouds = new List<CloudController>();
 
     public Animation motorAnimation;
     public AbstractProgress progressBar;
@@ -73,16 +74,16 @@ public class PortalPuzzle : ResetterBase {
 
     void Awake() {
         clouds = new List<CloudController>();
-        // Reset runs before subscribing to updates, so the first CheckFrustum sees a cleared
+        // Reset runs before OnEnable subscribes to updates, so the first CheckFrustum sees a cleared
         // puzzle. When recDel is unset, no subscription is made and CheckFrustum is never called.
         Reset();
-        if( recDel != null ) recDel.onUpdate += new ReceiverDelegate.DispatchOnUpdateHandler( CheckFrustum );
     }
 
     void OnEnable() {
         // Subscriptions are paired with OnDisable. Removing a fresh delegate works because C#
         // delegates compare equal by target and method.
         kohoutekButton.onRelease += new TouchButton.ButtonRelease( KohoutekOnRelease );
+        if( recDel != null ) recDel.onUpdate += new ReceiverDelegate.DispatchOnUpdateHandler( CheckFrustum );
         particleSystem.OnCompleteHandler += new EffectParticleSystem.OnCompleteDelegate( OnParticleSystemComplete );
         cloudDetector.OnCloudDetectEnterHandler += new CloudDetector.OnCloudDetectDelegate( OnCloudDetectEnter );
         cloudDetector.OnCloudDetectExitHandler += new CloudDetector.OnCloudDetectDelegate( OnCloudDetectExit );
@@ -90,18 +91,23 @@ public class PortalPuzzle : ResetterBase {
 
     void OnDisable() {
         kohoutekButton.onRelease -= new TouchButton.ButtonRelease( KohoutekOnRelease );
+        if( recDel != null ) recDel.onUpdate -= new ReceiverDelegate.DispatchOnUpdateHandler( CheckFrustum );
         particleSystem.OnCompleteHandler -= new EffectParticleSystem.OnCompleteDelegate( OnParticleSystemComplete );
         cloudDetector.OnCloudDetectEnterHandler -= new CloudDetector.OnCloudDetectDelegate( OnCloudDetectEnter );
         cloudDetector.OnCloudDetectExitHandler -= new CloudDetector.OnCloudDetectDelegate( OnCloudDetectExit );
     }
 
     void OnCloudDetectEnter( CloudController cloudController ) {
+        if( !detectedClouds.Contains( cloudController ) ) detectedClouds.Add( cloudController );
         chargingMotor = true;
         Debug.Log( "Charging Motor " + chargingMotor );
     }
 
     void OnCloudDetectExit( CloudController cloudController ) {
-        chargingMotor = false;
+        detectedClouds.Remove( cloudController );
+        // Merged or split clouds are destroyed without an exit; their entries are dropped here.
+        detectedClouds.RemoveAll( c => c == null );
+        chargingMotor = detectedClouds.Count > 0;
         Debug.Log( "Charging Motor " + chargingMotor );
     }
 
@@ -283,6 +289,7 @@ public class PortalPuzzle : ResetterBase {
         }
 
         chargingProgress = 0;
+        detectedClouds.Clear();
         chargingMotor = false;
         chargingFinished = false;
 

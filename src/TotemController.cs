@@ -27,6 +27,12 @@ public class TotemController : ResetterBase {
         }
     }
 
+    private void OnDestroy() {
+        if (recDel != null) {
+            recDel.onUpdate -= CheckFrustum;
+        }
+    }
+
     public override void effectReset() {
         callOnEffectStarted();
         reset();
