@@ -38,6 +38,12 @@ public class RoadLevel : MonoBehaviour {
 		FingerGestures.OnFingerMove += this.onFingerMove;
 	}
 	
+	void OnDestroy() {
+		FingerGestures.OnFingerDown -= this.onFingerDown;
+		FingerGestures.OnFingerUp -= this.onFingerUp;
+		FingerGestures.OnFingerMove -= this.onFingerMove;
+	}
+	
 	// Use this for initialization
 	void Start () {
 		spawnCars();
