@@ -679,7 +679,7 @@ public class SaveManager
 
 	public static SavePlayerSettings GetSettings() { return GetCurrentSlot().settings; }
 
-    public static int GetTotalBones() { return GetTotalBones(_saveSlots.selectedSlot); }
+    public static int GetTotalBones() { return GetTotalBones(currentSlotIndex); }
     public static int GetTotalBones( int slotIndex )
     {
         Init();
@@ -688,7 +688,7 @@ public class SaveManager
         if ( slotData.bones != null ) total = slotData.bones.Length;
         return Mathf.Clamp(total, 0, int.MaxValue);
     }
-    public static int GetTotalBulbs() { return GetTotalBulbs(_saveSlots.selectedSlot); }
+    public static int GetTotalBulbs() { return GetTotalBulbs(currentSlotIndex); }
     public static int GetTotalBulbs( int slotIndex )
     {
         Init();
