@@ -111,7 +111,7 @@ public class TotemController : ResetterBase {
                         }
                     }
                 } else {
-                    if (stackedItems.Contains(part)) {
+                    if (stackedItems.Contains(part) && audioUnSnap != null) {
                         audioUnSnap.Play();
                     }
                     stackedItems.Remove(part);
