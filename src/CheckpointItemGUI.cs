@@ -148,7 +148,7 @@ public class CheckpointItemGUI : TouchGUI, IObjectUID {
 		}
 		fingerTravelDistance = 0;
 		base.onFingerDown (finger, coords);
-		if (mouseDown) {
+		if (mouseDown && fingerDown == finger) {
 			lastFingerPos = coords;
 			hover = true;
 		}

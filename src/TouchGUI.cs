@@ -147,7 +147,7 @@ public class TouchGUI : MonoBehaviour
 			mouseDown = false;	
 		}
 		
-		if(mouseDown && OnFingerDownHandler != null)
+		if(mouseDown && fingerDown == finger && OnFingerDownHandler != null)
 		{
 			OnFingerDownHandler(finger, coords);
 		}
