@@ -3,7 +3,7 @@
  * finger handlers only record touch points, projected into world space at the pivot's depth.
  * Update turns the motion between frames into a signed angle, adds it to currentAngle, clamps the
  * result to [minAngle, maxAngle] and lerps the rotation toward it. After release, the last frame's
- * step keeps being added each frame, scaled by friction. Reset snaps back to the angle set in the
+ * step keeps being added each frame, multiplied by friction each frame, so it dies away. Reset snaps back to the angle set in the
  * inspector.
  */
 using UnityEngine;
@@ -25,7 +25,7 @@ public class TouchRotator : MonoBehaviour
     private Vector3 fingerMoveDelta;
     /// <summary>
     /// Degrees added in the last dragging frame. Finger up leaves it unchanged, so the coasting
-    /// branch of Update reuses it.
+    /// branch of Update reuses it, scaling it by friction each frame.
     /// </summary>
     private float angleMoveDelta;
     
@@ -152,7 +152,7 @@ public class TouchRotator : MonoBehaviour
             else
             {
                 // With friction 0, the angle stays where the finger left it.
-                currentAngle += angleMoveDelta * friction;
+                currentAngle += (angleMoveDelta *= friction);
             }
         }
 
