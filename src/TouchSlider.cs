@@ -228,7 +228,7 @@ public class TouchSlider : ResetterBase
 			Camera cam = ((!useHudCamera) ? CameraManager.GetCamera(CameraManager.CameraType.main) : CameraManager.GetCamera(CameraManager.CameraType.hud));
 			// Gives ScreenToWorldPoint a positive distance from the camera along z, so the finger
 			// maps onto the slider's plane.
-			float depth = Mathf.Abs(collider.transform.position.z + collider.bounds.center.z - cam.transform.position.z);
+			float depth = Mathf.Abs(collider.bounds.center.z - cam.transform.position.z);
 			if (absolute)
 			{
 				Vector3 worldPoint = cam.ScreenToWorldPoint(new Vector3(fingerPos.x, fingerPos.y, depth));
