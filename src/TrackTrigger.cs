@@ -84,7 +84,7 @@ public class TrackTrigger : SwitchTimed {
         // The number of sample points follows the track's segment count.
         int count = track.segments.Length;
         Vector3 o = track.GetPosition(minProgress);
-        for (int i = 1; i < count; i++) {
+        for (int i = 1; i <= count; i++) {
             float t = Mathf.Lerp(minProgress, maxProgress, (float)i / (float)count);
             Vector3 r = track.GetPosition(t);
             Gizmos.DrawLine(o, r);
