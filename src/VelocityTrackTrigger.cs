@@ -60,7 +60,7 @@ public class VelocityTrackTrigger : MonoBehaviour {
         Gizmos.color = Color.yellow;
         int count = track.segments.Length;
         Vector3 o = track.GetPosition(trigger.minProgress);
-        for (int i = 1; i < count; i++) {            
+        for (int i = 1; i <= count; i++) {            
             float t = Mathf.Lerp(trigger.minProgress, trigger.maxProgress, (float)i / (float)count);
             Vector3 r = track.GetPosition(t);
             if (useVelocityCurve) {
