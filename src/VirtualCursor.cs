@@ -156,7 +156,7 @@ public class VirtualCursor : MonoBehaviour {
                 }
 
                 if (Time.realtimeSinceStartup - mouseTimeHeld < 0.5f
-                    && dist < Mathf.Sqrt(Mathf.Pow(Screen.width, 2) * Mathf.Pow(Screen.height, 2)) / 500
+                    && dist < Mathf.Sqrt(Mathf.Pow(Screen.width, 2) + Mathf.Pow(Screen.height, 2)) / 500
                 )
                 {
                     Debug.Log("ON FINGER TAP: " + mousePosition);
