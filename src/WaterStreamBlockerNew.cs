@@ -59,7 +59,7 @@ public class WaterStreamBlockerNew : MonoBehaviour {
 
         RaycastHit hit;
         Vector3 rayDir = transform.TransformDirection(raycastDirection);
-        if(Physics.Raycast(transform.position + raycastOrigin, rayDir, out hit, 10, raycastMask.value)) {
+        if(Physics.Raycast(transform.position + raycastOrigin, rayDir, out hit, _size.y, raycastMask.value)) {
             var center = _center;
             var size = _size;
             center.y = hit.distance * 0.5f;
