@@ -74,7 +74,7 @@ public static class ColliderBuilder
 	    	chunk.colliderMesh.triangles = indices;
 	    	chunk.colliderMesh.RecalculateBounds();
 	    	if (tileMap.serializeRenderData)
-	    	    chunk.mesh.RecalculateNormals();
+	    	    chunk.colliderMesh.RecalculateNormals();
 	    	chunk.meshCollider.sharedMesh = chunk.colliderMesh;
 		} else {
 			// With no geometry, for example when all tiles are prefabs or have no collider, the
