@@ -79,6 +79,11 @@ public class AudioTests : GameTest
 		Assert.Equal(0.25f, stolen.volume, 3);
 		Assert.Equal(0.2f, sources[0].volume, 3);
 
+		Make("AudioSourceBuffer", Vector3.zero).AddComponent<AudioSourceBuffer>();
+		Player.Frame(dt);
+		Assert.Single(Object.FindObjectsOfType(typeof(AudioSourceBuffer)));
+		Assert.NotNull(AudioSourceBuffer.Play(Clip("again")));
+
 		Object.Destroy(buffer.gameObject);
 		Player.Frame(dt);
 		Assert.Null(AudioSourceBuffer.Play(Clip("none")));

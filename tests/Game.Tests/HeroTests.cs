@@ -357,6 +357,10 @@ public class HeroTests : GameTest
 		rock.SetActive(false);
 		Player.Frames(10, dt);
 		Assert.Equal(6f, jet.size.y);
+		rock.transform.position = new Vector3(3f, 9f, 0f);
+		rock.SetActive(true);
+		Player.Frames(10, dt);
+		Assert.Equal(6f, jet.size.y);
 		Assert.Empty(Player.errors);
 	}
 
@@ -395,6 +399,19 @@ public class HeroTests : GameTest
 		mimpi.animControl.ChangeSkin(99);
 		Assert.StartsWith("SkinDefault", Skin(mimpi));
 		Assert.Empty(Player.errors);
+	}
+
+	[Fact]
+	public void ASkinLoadedAfterATurnFacesTheWayOfTheSprite()
+	{
+		Skins();
+		Mimpi mimpi = null;
+		Scenes.Keyboard();
+		Player.Build(() => { Scenes.Cameras(); mimpi = Hero(Vector3.zero); });
+		Input.SetAxis("Horizontal", -1f);
+		Player.Frames(5, dt);
+		Assert.Equal(-1f, mimpi.animControl.sprite.scale.x);
+		Assert.Equal(-1f, mimpi.animControl.skinHolder.transform.localScale.x);
 	}
 
 	// A clip that may not be interrupted holds until the sprite completes it, unless forced; direction flips the sprite.

@@ -278,6 +278,22 @@ public class InputTests : GameTest
 		}
 		Input.SetMouseButton(0, false);
 		Assert.True(jumped);
+
+		// A finger lifted while another scheme is on does not keep walking the dog afterwards.
+		Player.Frames(40, dt);
+		at = On(main, dog.transform.position);
+		Input.mousePosition = at;
+		Input.SetMouseButton(0, true);
+		Player.Frame(dt);
+		Input.mousePosition = at + new Vector2(216f, 0f);
+		Player.Frames(3, dt);
+		Assert.Equal(1f, input.getHorizontal());
+		InputControl.SetInputController(InputControl.ControlType.KEYBOARD);
+		Input.SetMouseButton(0, false);
+		Player.Frame(dt);
+		InputControl.SetInputController(InputControl.ControlType.SWIPE);
+		Player.Frames(5, dt);
+		Assert.Equal(0f, input.getHorizontal());
 		Assert.Empty(Player.errors);
 	}
 

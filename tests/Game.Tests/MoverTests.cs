@@ -118,6 +118,7 @@ public class MoverTests : EffectScene
 		Player.Frames(60, dt);
 		Assert.InRange(oneWay.transform.position.y, 0.99f, 1.01f);
 		Assert.Equal(new Vector3(0f, 0.5f, 0f), twoWay.destination);
+		Assert.InRange(twoWay.transform.position.y, 0.49f, 0.51f);
 		Assert.Equal(new Vector3(0f, 0.5f, 0f), direct.transform.position);
 		Assert.Equal(45f, dial.transform.eulerAngles.z, 2);
 		Assert.Empty(Player.errors);

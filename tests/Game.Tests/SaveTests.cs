@@ -30,6 +30,8 @@ public class SaveTests : GameTest
 	[Fact]
 	public void BulbTotalCountsBoughtPacksAndFoundLessHintsNeverBelowZero()
 	{
+		Assert.Equal(0, SaveManager.GetTotalBones());
+		Assert.Equal(0, SaveManager.GetTotalBulbs());
 		SaveManager.GetPayments().bulbs = 2;
 		SaveManager.AddMegaPack(1);
 		SaveManager.AddBulb(121);
