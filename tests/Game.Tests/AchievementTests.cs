@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Cloud.Analytics;
 using Xunit;
 
-// H: achievements and analytics. Achievement UIDs: 9 bone gnawer (3 bones), 10 bone collector (36), 18 lord of flies (50 flies).
+// Achievements and analytics. Achievement UIDs: 9 bone gnawer (3 bones), 10 bone collector (36), 18 lord of flies (50 flies).
 public class AchievementTests : GameTest
 {
 	const float dt = 1f / 30f;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J: audio.
+// Audio.
 public class AudioTests : GameTest
 {
 	const float dt = 1f / 30f;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// K: camera and visual helpers.
+// Camera and visual helpers.
 public class CameraTests : GameTest
 {
 	const float dt = 1f / 30f;

@@ -42,10 +42,10 @@ public abstract class EffectScene : GameTest
 	protected static void Tap(Component c) { Scenes.Tap(Camera.main, c.transform.position, dt); }
 }
 
-// I1-I3: switches, state effects, animations and particles.
+// Switches, state effects, animations and particles.
 public class EffectTests : EffectScene
 {
-	// I1: the hero drops into a one-shot trigger; its delayed chain shows a bridge; the checkpoint's resetter hides it.
+	// The hero drops into a one-shot trigger; its delayed chain shows a bridge; the checkpoint's resetter hides it.
 	[Fact]
 	public void TriggerSwitchStartsDelayedChainAndCheckpointRespawnResetsIt()
 	{
@@ -199,7 +199,7 @@ public class EffectTests : EffectScene
 		Assert.Empty(Player.errors);
 	}
 
-	// I2: each show/hide and enable effect flips its target on start and puts it back on reset.
+	// Each show/hide and enable effect flips its target on start and puts it back on reset.
 	[Fact]
 	public void ShowAndEnableEffectsFlipStateAndResetRestoresIt()
 	{
@@ -396,7 +396,7 @@ public class EffectTests : EffectScene
 		Assert.Empty(Player.errors);
 	}
 
-	// I3: a burst of particles, then its completion effect's animation; reset clears both and rewinds to frame 0.
+	// A burst of particles, then its completion effect's animation; reset clears both and rewinds to frame 0.
 	[Fact]
 	public void ParticleEffectPlaysThenItsAnimationAndResetRewindsBoth()
 	{

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// C: the hero.
+// The hero.
 public class HeroTests : GameTest
 {
 	const float dt = 1f / 60f;
@@ -95,7 +95,6 @@ public class HeroTests : GameTest
 		Input.SetButton(button, false);
 	}
 
-	// C1
 	[Fact]
 	public void MotorWalksOnInputAndJumpsFromTheBoxItStandsOn()
 	{
@@ -191,7 +190,6 @@ public class HeroTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// C2
 	[Fact]
 	public void WalkingIntoWaterWithoutTheBubbleKillsAndRespawnsAtTheLastCheckpoint()
 	{
@@ -261,7 +259,7 @@ public class HeroTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// C3: the hero walking in dies; a free bubble floating in forces the death even while dying.
+	// The hero walking in dies; a free bubble floating in forces the death even while dying.
 	[Fact]
 	public void ADeathZoneKillsTheHeroAndAFreeBubbleEnteringIt()
 	{
@@ -364,7 +362,6 @@ public class HeroTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// C4
 	static void Skins()
 	{
 		foreach (string name in new[] { "SkinDefault", "SkinPack1A", "SkinPack1B" })
@@ -459,7 +456,6 @@ public class HeroTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// C5
 	static AnimationClip Clip(float length, params AnimationEvent[] events)
 	{
 		AnimationClip clip = new AnimationClip();

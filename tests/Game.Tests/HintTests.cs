@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Screen = MenuCameraGUI.MenuScreen;
 
-// F: hints.
+// Hints.
 public class HintTests : GameTest
 {
 	const float dt = 1f / 30f;

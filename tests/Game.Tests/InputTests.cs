@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Screen = MenuCameraGUI.MenuScreen;
 
-// D: input schemes and touch controls.
+// Input schemes and touch controls.
 public class InputTests : GameTest
 {
 	const float dt = 1f / 30f;
@@ -43,7 +43,6 @@ public class InputTests : GameTest
 
 	static Touch Finger(int id, Vector2 at) { return new Touch { fingerId = id, position = at, phase = TouchPhase.Stationary }; }
 
-	// D1
 	[Fact]
 	public void ChoosingASchemeActivatesAndSavesItAndARefusedOneFallsBackToTheDefault()
 	{
@@ -164,7 +163,6 @@ public class InputTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// D2
 	static DpadInput Dpad<TStick>(out TStick stick, out TouchButton jump) where TStick : TouchJoystick
 	{
 		TStick s = null;
@@ -297,7 +295,6 @@ public class InputTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// D3
 	[Fact]
 	public void AMenuButtonActsOnceWhenReleasedOnItselfOnly()
 	{
@@ -388,7 +385,6 @@ public class InputTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
-	// D4
 	[Fact]
 	public void DraggingTheSliderMovesItsThumbWithinItsRangeAndReportsTheValue()
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// A: start and level flow.
+// Start and level flow.
 public class LevelFlowTests : GameTest
 {
 	const float dt = 1f / 30f;

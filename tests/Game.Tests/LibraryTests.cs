@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// M1 graph builder, M3 RageSpline cutter.
+// Graph builder, RageSpline cutter.
 public class LibraryTests : GameTest
 {
 	[Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Screen = MenuCameraGUI.MenuScreen;
 
-// E: menus and settings.
+// Menus and settings.
 public class MenuTests : GameTest
 {
 	const float dt = 1f / 30f;

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// I4-I5: motion effects, movers, doors and barriers.
+// Motion effects, movers, doors and barriers.
 public class MoverTests : EffectScene
 {
-	// I4: the hero lands in a lift's glue trigger, which starts it; the lift carries the hero to its target and back on reset.
+	// The hero lands in a lift's glue trigger, which starts it; the lift carries the hero to its target and back on reset.
 	[Fact]
 	public void MovingPlatformCarriesTheGluedHeroToItsTargetAndResetReturnsIt()
 	{
@@ -124,7 +124,7 @@ public class MoverTests : EffectScene
 		Assert.Empty(Player.errors);
 	}
 
-	// I5: a tap closes a pressure door through its effect; it turns solid when the closing clip ends; reset opens it.
+	// A tap closes a pressure door through its effect; it turns solid when the closing clip ends; reset opens it.
 	[Fact]
 	public void TappedSwitchClosesAPressureDoorAndResetOpensIt()
 	{

@@ -1,7 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// L1-L16: puzzles and set pieces (L1-L5 here with the shared scene parts, L6-L16 in PuzzleTests2.cs).
+// Puzzles and set pieces: clouds, cable car, oven portal, boat and turbine here with the shared scene parts,
+// creatures and mechanisms in PuzzleTests.CreaturesAndMechanisms.cs.
 public partial class PuzzleTests : GameTest
 {
 	const float dt = 1f / 30f;

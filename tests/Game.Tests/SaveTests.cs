@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// B: save slots and collectibles.
+// Save slots and collectibles.
 public class SaveTests : GameTest
 {
 	const float dt = 1f / 30f;

@@ -1,7 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// L: set pieces, interludes, minigames and prototypes (L17-L23 here, L24-L31 in SetPieceTests2.cs).
+// Set pieces, interludes, minigames and prototypes (fire, bosses and minigames in
+// SetPieceTests.FireBossesAndMinigames.cs).
 public partial class SetPieceTests : GameTest
 {
 	const float dt = 1f / 30f;

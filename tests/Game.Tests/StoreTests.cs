@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using Screen = MenuCameraGUI.MenuScreen;
 
-// G: store, paywall and demo. The billing stand-in answers unpaid unless a test says otherwise.
+// Store, paywall and demo. The billing stand-in answers unpaid unless a test says otherwise.
 public class StoreTests : GameTest
 {
 	const float dt = 1f / 30f;

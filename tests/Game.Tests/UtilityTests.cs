@@ -5,7 +5,7 @@ using tk2dRuntime.TileMap;
 using UnityEngine;
 using Xunit;
 
-// M1 helpers, M2 coarse triggers, M3 library code, M4 debug tools.
+// Helpers, coarse triggers, library code, debug tools.
 public class UtilityTests : GameTest
 {
 	[Fact]

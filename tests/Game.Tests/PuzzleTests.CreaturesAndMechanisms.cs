@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// L6-L16: fish, bird, mussel, pendulum, granule, switches, piano, rhino, diodes, totem.
+// Fish, bird, mussel, pendulum, granule, switches, piano, rhino, diodes, totem.
 public partial class PuzzleTests
 {
 	static FishController Fish(int hunger)

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// L24-L31 (helpers in SetPieceTests.cs).
+// Fireballs, lava rain, fire stream, water tilt, boss fights, hidden objects, image puzzle, cockpit, chunk level,
+// road (helpers in SetPieceTests.cs).
 public partial class SetPieceTests
 {
 	static CloudController Cloud(Vector3 at)
