@@ -168,17 +168,17 @@ public class InGameMenuGUI : MonoBehaviour
             GameObject parent = new GameObject("InGameMenuGUI");
 			parent.active = false;
 			Instance = parent.AddComponent<InGameMenuGUI>();
-			parent.layer = 13;
+			parent.layer = MenuCameraGUI.MENUGUI_LAYER;
 			
 			GameObject cameraHolder = new GameObject("InGameMenuGUICamera");
 			cameraHolder.active = false;
 			cameraHolder.transform.parent = parent.transform;
 			cameraHolder.transform.localPosition = new Vector3(0, 0, -3);
-			cameraHolder.layer = 13;
+			cameraHolder.layer = MenuCameraGUI.MENUGUI_LAYER;
 			
 			InGameCamera = cameraHolder.AddComponent<Camera>();
 			InGameCamera.orthographic = true;
-			InGameCamera.cullingMask = (1 << 13);
+			InGameCamera.cullingMask = (1 << MenuCameraGUI.MENUGUI_LAYER);
 			InGameCamera.orthographicSize = 7.7F;
 			InGameCamera.nearClipPlane = 0.2F;
 			InGameCamera.farClipPlane = 5F;
@@ -194,7 +194,7 @@ public class InGameMenuGUI : MonoBehaviour
 			InGameBg.transform.parent = cameraHolder.transform;
 			InGameBg.transform.localPosition = new Vector3(0, 0, 4.99F);
 			InGameBg.transform.localScale = new Vector3(InGameCamera.orthographicSize * 1, InGameCamera.orthographicSize * 1, 1);
-			InGameBg.layer = 13;
+			InGameBg.layer = MenuCameraGUI.MENUGUI_LAYER;
 			
 			// Create Our Geometry Bg
 			MeshFilter mFilter = InGameBg.AddComponent<MeshFilter>();
