@@ -43,7 +43,7 @@ public class CircleGenerator : MonoBehaviour {
 		
 		Color[] colors = new Color[newVertices.Length];
 
-		int amount = (int)newVertices.Length;
+		int amount = newVertices.Length;
 		
 		float botX = 0;
 		float botY = 0;

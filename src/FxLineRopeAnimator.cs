@@ -221,7 +221,7 @@ public class FxLineRopeAnimator : FXLineRenderer {
 		            delta.x = points[i + 1].x - points[i].x;
 		            delta.y = points[i + 1].y - points[i].y;
 
-		            distance = (float)Mathf.Sqrt(delta.x * delta.x + delta.y * delta.y);
+		            distance = Mathf.Sqrt(delta.x * delta.x + delta.y * delta.y);
 
 		            diff = (distance - segmentRestLength) / distance;
 
