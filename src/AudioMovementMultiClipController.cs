@@ -108,16 +108,16 @@ public class AudioMovementMultiClipController : MonoBehaviour
 		
 		if (audioClipMove != null && audioClipMove.Length > 0) {
 			if(volMovement > minMagnitude) {
-				float lolSclip = Mathf.Clamp((audioClipMove.Length-1)*volMovement, 0, audioClipMove.Length);
+				float clipPosition = Mathf.Clamp((audioClipMove.Length-1)*volMovement, 0, audioClipMove.Length);
 				
-				int clipIndexA = Mathf.FloorToInt(lolSclip);
-				int clipIndexB = Mathf.CeilToInt(lolSclip);
+				int clipIndexA = Mathf.FloorToInt(clipPosition);
+				int clipIndexB = Mathf.CeilToInt(clipPosition);
 				
 				sourceMoveA.audioClips[0] = audioClipMove[clipIndexA];
 				sourceMoveB.audioClips[0] = audioClipMove[clipIndexB];
 				
-				float volA = crossfadeCurve.Evaluate(1.0f - (lolSclip - clipIndexA));
-				float volB = crossfadeCurve.Evaluate(lolSclip - clipIndexA);
+				float volA = crossfadeCurve.Evaluate(1.0f - (clipPosition - clipIndexA));
+				float volB = crossfadeCurve.Evaluate(clipPosition - clipIndexA);
 				
 				sourceMoveA.volume = volA * volMovement;
 				sourceMoveB.volume = volB * volMovement;
