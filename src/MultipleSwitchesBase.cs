@@ -56,8 +56,9 @@ public class MultipleSwitchesBase : SwitchBase
 
     }
 
-	void OnDestroy()
+	public override void OnDestroy()
 	{
+		base.OnDestroy();
 		if(recDel != null)
 		{
 			recDel.onUpdate -= CheckFrustum;
