@@ -74,7 +74,7 @@ public class AudioSourceShuffle : CoreAudioSource {
 		}
 	}
 	
-	void Update()
+	protected virtual void Update()
 	{
 		if (VolumeByMimpiDistance) {
 			_volume = 1.0f;

@@ -3,7 +3,8 @@ using UnityEngine;
 public class AudioSourceShuffleTimer : AudioSourceShuffle {
 	public float repeatDuration = 3.0f;
 	float duration;
-	protected void Update() {
+	protected override void Update() {
+		base.Update();
 		if (duration > repeatDuration) {
 			Play();
 			duration = 0.0f;

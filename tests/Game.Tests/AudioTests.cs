@@ -153,6 +153,31 @@ public class AudioTests : GameTest
 		Assert.Empty(Player.errors);
 	}
 
+	// A repeating shuffle keeps the distance volume: far from the hero it is silenced between repeats.
+	[Fact]
+	public void TimedShuffleRepeatsButFollowsTheHerosDistance()
+	{
+		AudioSourceShuffleTimer birds = null;
+		Player.Build(() =>
+		{
+			Level();
+			birds = Make("birds", Vector3.zero).AddComponent<AudioSourceShuffleTimer>();
+			birds.audioClips = new[] { Clip("tweet", 1f) };
+			birds.VolumeByMimpiDistance = true;
+		});
+		AudioSource[] sounds = birds.GetComponentsInChildren<AudioSource>();
+		CheckPointManager.MimpiPosition = new Vector3(3f, 0f, 0f);
+		Player.Frames(100, dt);
+		Assert.Contains(sounds, s => s.isPlaying);
+		Assert.Equal(0.5f, sounds[0].volume, 3);
+
+		CheckPointManager.MimpiPosition = new Vector3(20f, 0f, 0f);
+		Player.Frames(100, dt);
+		Assert.All(sounds, s => Assert.False(s.isPlaying));
+		Assert.All(sounds, s => Assert.Equal(0f, s.volume));
+		Assert.Empty(Player.errors);
+	}
+
 	[Fact]
 	public void ShuffledClipsNeverRepeatBackToBack()
 	{
