@@ -82,7 +82,8 @@ public class EffectDelay : EffectBase
         {
             faze = SwitchBase.Faze.executing;
             startEffects();
-            faze = SwitchBase.Faze.done;
+            if (faze == SwitchBase.Faze.executing)
+                faze = SwitchBase.Faze.done;
         }
     }
 

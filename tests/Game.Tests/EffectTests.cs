@@ -117,15 +117,23 @@ public class EffectTests : EffectScene
 		Assert.Equal(1, started);
 		Assert.True(lamp.IsOn());
 
-		delay.effectStart();
-		Player.Frames(40, dt);
-		Assert.Equal(1, started);
-
-		delay.effectReset();
-		Assert.Equal(2, reset);
+		// Resetting, the delay rearms itself when its effect finishes, even at once; else only a reset rearms it.
 		delay.effectStart();
 		Player.Frames(31, dt);
 		Assert.Equal(2, started);
+
+		delay.resetting = false;
+		delay.effectStart();
+		Player.Frames(31, dt);
+		delay.effectStart();
+		Player.Frames(40, dt);
+		Assert.Equal(3, started);
+
+		delay.effectReset();
+		Assert.Equal(3, reset);
+		delay.effectStart();
+		Player.Frames(31, dt);
+		Assert.Equal(4, started);
 		Assert.False(lamp.IsOn());
 		Assert.Empty(Player.errors);
 	}
