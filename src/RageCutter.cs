@@ -95,9 +95,10 @@ public partial class RageCutter : MonoBehaviour
             float b = d.y * (3 * p0.x - 6 * p1.x + 3 * p2.x) - d.x * (3 * p0.y - 6 * p1.y + 3 * p2.y);
             float c = d.y * (-3 * p0.x + 3 * p1.x) - d.x * (-3 * p0.y + 3 * p1.y);
             float e = d.y * (p0.x - o.x) - d.x * (p0.y - o.y);
-            // The roots are not sorted and may lie outside 0..1; only the filter below decides
-            // which of them become cuts.
+            // The roots may lie outside 0..1; only the filter below decides which of them become
+            // cuts. They are sorted, as the remapping below needs them in increasing order.
             float[] dists = solveCubic(a, b, c, e); // solve for all cuts
+            System.Array.Sort(dists);
             
             // perform cut
             List<BezierCurve> res = new List<BezierCurve>();
@@ -447,8 +448,11 @@ public partial class RageCutter : MonoBehaviour
     {
         // cut the vector bezier object
         RageCutter.BezierCurveObject rbz = new RageCutter.BezierCurveObject(o);
-        // Points are read from the RageSpline in world space. The line runs through cutPoint along
-        // dir, as the equation in BezierCurve.Cut is built.
+        // Points are read from the RageSpline in world space, so the local cut is moved to world
+        // space too. The line runs through cutPoint along dir, as the equation in BezierCurve.Cut
+        // is built.
+        dir = o.transform.TransformPoint(cutPoint + dir) - o.transform.TransformPoint(cutPoint);
+        cutPoint = o.transform.TransformPoint(cutPoint);
         List<RageSvgObject> objs = new List<RageSvgObject>();
         // Outline, density, fill and gradient settings are copied from this ISpline to every
         // child.
